@@ -1,0 +1,6 @@
+namespace IxneNo.Core
+{
+    public class MonsterController : RoleComponent
+    {
+    }
+}

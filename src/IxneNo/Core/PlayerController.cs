@@ -1,0 +1,12 @@
+using ZenroNor;
+using IxneNo.View;
+
+namespace IxneNo.Core
+{
+    /// <summary>
+    /// PC角色
+    /// </summary>
+    public class PlayerController : RoleComponent
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using IxneNo.Core;
+
+namespace ZenroNor
+{
+    /// <summary>
+    /// Player-side creator with no extra data.
+    /// </summary>
+    public class PlayerCreator : EntityCreator
+    {
+    }
+}
