@@ -6,7 +6,7 @@ using System.IO;
 
 namespace PelbeRa
 {
-	public class PBClass
+	public static class PBClass
 	{
 		/// <summary>
 		/// Registers the type under its full name, for example "PelbeRa.Player". There is no
@@ -36,7 +36,7 @@ namespace PelbeRa
 		/// The protocol Vector3 is a class, so passing null here throws instead of giving a zero
 		/// vector.
 		/// </summary>
-		public static UnityEngine.Vector3 ToUnityVector3(Vector3 src)
+		public static UnityEngine.Vector3 ToUnityVector3(this Vector3 src)
 		{
 			return new UnityEngine.Vector3()
 			{

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Serialization;
 using IxneNo.Core;
 
 namespace ZenroNor

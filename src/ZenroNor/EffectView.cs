@@ -1,4 +1,3 @@
-using Assets.Scripts.Tools;
 using IxneNo.Core;
 using DalleLio;
 

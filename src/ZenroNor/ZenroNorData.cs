@@ -26,6 +26,8 @@ namespace ZenroNor
         Decrease,
         PerIncrease,
         PerDecrease,
+        BaseOffset,
+        BaseRatio,
     }
     public enum eBtModifyType
     {
@@ -97,6 +99,15 @@ namespace ZenroNor
         SM_SkillActionIndex_5,
 
         SM_Dead_True,
+    }
+    /// <summary>
+    /// 灵玉（功法）属性，SkillLevel.Attributes 的下标
+    /// </summary>
+    public enum eLingyuAttr
+    {
+        Capacity,
+        Attack,
+        Defense,
     }
     public enum eLockMode
     {
@@ -229,6 +240,19 @@ namespace ZenroNor
         RecoverByConstant,
         RecoverByMaxHealth,
         RecoverByLostHealth,
+    }
+    /// <summary>
+    /// 技能表 Type 列的取值，0 不记录，功法为 1
+    /// </summary>
+    public enum eSkillType
+    {
+        None,
+
+        KongfuDeep,
+        Attack,
+        Weapon,
+        Rune,
+        SpiritItem,
     }
     public enum eSkillUsage
     {

@@ -56,7 +56,7 @@ namespace IxneNo.Core
             // alter a result.
             if (Inactive) return value;
 
-            if (Mode == eAttrModifyMode.Increase)
+            if (Mode == eAttrModifyMode.Increase || Mode == eAttrModifyMode.BaseOffset)
             {
                 return value + AttrValue;
             }
@@ -64,7 +64,7 @@ namespace IxneNo.Core
             {
                 return value - AttrValue;
             }
-            else if (Mode == eAttrModifyMode.PerIncrease)
+            else if (Mode == eAttrModifyMode.PerIncrease || Mode == eAttrModifyMode.BaseRatio)
             {
                 // Per modes scale by the unmodified base value, not by the running value. Example:
                 // base 100, value 120 and AttrValue 0.1 give 130.

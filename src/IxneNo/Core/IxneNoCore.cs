@@ -1,5 +1,5 @@
 using ZenroNor;
-using PelbeRa;
+using PelbeRa; using Skill = ZenroNor.Skill;
 
 using System;
 using System.Collections.Concurrent;
@@ -14,6 +14,9 @@ namespace IxneNo.Core
     public interface IAgent
     {
         ConditionParameter GetParameter(int id);
+    }
+    public interface IAgentContext : IDBContext, IAgent
+    {
     }
     public interface IAniState
     {
@@ -49,7 +52,7 @@ namespace IxneNo.Core
 
         void Destroy();
     }
-    public interface IContext : IEventDispatcher
+    public interface IContext : IEventDispatcher, IGid
     {
         string Gid { get; }
 
@@ -150,6 +153,9 @@ namespace IxneNo.Core
 
         bool TryAttack();
     }
+    public interface IRoleController : IComponent
+    {
+    }
     public interface IRoleMove : IComponent
     {
         bool Arrived { get; }
@@ -186,6 +192,9 @@ namespace IxneNo.Core
         ConditionParameter GetSearchParameter(int id, T item);
 
         float GetSearchOption(ISearchOption option, T item);
+    }
+    public interface ISearchOption
+    {
     }
     public interface IStateMachineTransition
     {

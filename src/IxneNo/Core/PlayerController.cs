@@ -1,5 +1,4 @@
 using ZenroNor;
-using IxneNo.View;
 
 namespace IxneNo.Core
 {

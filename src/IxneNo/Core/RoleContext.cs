@@ -1,5 +1,5 @@
 using ZenroNor;
-using PelbeRa;
+using PelbeRa; using Skill = ZenroNor.Skill;
 using UnityEngine;
 using Vector3 = UnityEngine.Vector3;
 

@@ -1,6 +1,5 @@
 using ZenroNor;
 using IxneNo.Core;
-using IxneNo.View;
 
 namespace IxneNo.Core
 {

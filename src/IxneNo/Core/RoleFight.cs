@@ -1,6 +1,5 @@
 using ZenroNor;
 using UnityEngine;
-using Unity.ThirdPart;
 using System.Collections.Generic;
 
 namespace IxneNo.Core

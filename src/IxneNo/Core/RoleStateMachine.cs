@@ -1,5 +1,4 @@
 using ZenroNor;
-using IxneNo.View;
 
 namespace IxneNo.Core
 {
@@ -101,7 +100,7 @@ namespace IxneNo.Core
         {
             if (Rsm != null)
             {
-                Rsm.ForceToState("idle");
+                Rsm.ForceToState("idle", 0);
             }
         }
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using ZenroNor;
-using PelbeRa;
+using PelbeRa; using Skill = ZenroNor.Skill;
 
 namespace IxneNo.Core
 {
