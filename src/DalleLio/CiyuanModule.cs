@@ -1,6 +1,5 @@
 using System;
 using IxneNo.Core;
-using XLua;
 using CyvoTra;
 using ZenroNor;
 using Pb = PelbeRa;

@@ -1,5 +1,4 @@
 using IxneNo.Core;
-using PelbeRa.Common.Entity;
 using LitJson;
 using UnityEngine;
 

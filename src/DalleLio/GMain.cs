@@ -1,6 +1,5 @@
 using IxneNo.Core;
 using PelbeRa;
-using PelbeRa.Common.Entity;
 using UnityEngine;
 
 namespace DalleLio

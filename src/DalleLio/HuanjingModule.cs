@@ -1,6 +1,5 @@
 using System;
 using IxneNo.Core;
-using XLua;
 using PelbeRa;
 using ZenroNor;
 using CyvoTra;

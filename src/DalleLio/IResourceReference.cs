@@ -21,6 +21,6 @@ namespace DalleLio
         /// <summary>
         /// Starts loading and reports the loaded object through the callback.
         /// </summary>
-        void Load(ResLoadedHandler callback);
+        void Load(ResLoadedHandler callback = null);
     }
 }

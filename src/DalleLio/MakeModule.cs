@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using ZenroNor;
 using IxneNo.Core;
-using IxneNo.Net;
 using PelbeRa;
 using CyvoTra;
 using UnityEngine;

@@ -53,10 +53,10 @@ namespace DalleLio
             if (mShowQueue.Count > 0)
             {
                 UINodeContext ctx = BaseContext.Create<UINodeContext>();
-                NodeView view = ctx.CreateView<T>();
+                var view = ctx.CreateView<T>();
                 view.SetResource(mResName, mResBundle);
                 view.Data = mShowQueue.Dequeue();
-                UINode node = Gui.GetLayer(mLayer).Node;
+                UINodeContext node = Gui.GetLayer(mLayer).Node;
                 // A fresh context is created for every notice, parented to the layer's root node.
                 ctx.SetParent(node);
                 ctx.SetActive(true);
@@ -102,10 +102,10 @@ namespace DalleLio
                 if (mShowQueue.Count > 0)
                 {
                     UINodeContext ctx = BaseContext.Create<UINodeContext>();
-                    NodeView view = ctx.CreateView<T>();
+                    var view = ctx.CreateView<T>();
                     view.SetResource(mResName, mResBundle);
                     view.Data = mShowQueue.Dequeue();
-                    UINode node = Gui.GetLayer(mLayer).Node;
+                    UINodeContext node = Gui.GetLayer(mLayer).Node;
                     ctx.SetParent(node);
                     ctx.SetActive(true);
                     // This reference is tracked so the queue waits until the current ticker is

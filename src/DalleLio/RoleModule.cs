@@ -5,7 +5,7 @@ using IxneNo.Core;
 using CyvoTra;
 using PelbeRa;
 using Panacea = IxneNo.Core.Panacea;
-using Skill = CyvoTra.Skill;
+using Skill = CyvoTra.Skill; using Equipment = IxneNo.Core.Equipment;
 
 namespace DalleLio
 {
@@ -423,12 +423,12 @@ namespace DalleLio
                 double dodgeRate = StateLevel.DodgeRate - lastStateLevel.DodgeRate;
                 double soulPower = StateLevel.SoulPower - lastStateLevel.SoulPower;
 
-                if(attack > 0) GNotice.Show(TextHelper.GetRoleAttrName(eRoleAttr.Attack) + "+" +attack);
-                if (defense > 0) GNotice.Show(TextHelper.GetRoleAttrName(eRoleAttr.Defense) + "+" + defense);
-                if (health > 0) GNotice.Show(TextHelper.GetRoleAttrName(eRoleAttr.Health) + "+" + health);
-                if (hitRate > 0) GNotice.Show(TextHelper.GetRoleAttrName(eRoleAttr.HitRate) + "+" + hitRate);
-                if (dodgeRate > 0) GNotice.Show(TextHelper.GetRoleAttrName(eRoleAttr.DodgeRate) + "+" + dodgeRate);
-                if (soulPower > 0) GNotice.Show(TextHelper.GetRoleAttrName(eRoleAttr.SoulPower) + "+" + soulPower);
+                if(attack > 0) GNotice.Show(TextHelper.GetRoleAttrName((int)eRoleAttribute.Attack) + "+" +attack);
+                if (defense > 0) GNotice.Show(TextHelper.GetRoleAttrName((int)eRoleAttribute.Defense) + "+" + defense);
+                if (health > 0) GNotice.Show(TextHelper.GetRoleAttrName((int)eRoleAttribute.Health) + "+" + health);
+                if (hitRate > 0) GNotice.Show(TextHelper.GetRoleAttrName((int)eRoleAttribute.HitRate) + "+" + hitRate);
+                if (dodgeRate > 0) GNotice.Show(TextHelper.GetRoleAttrName((int)eRoleAttribute.DodgeRate) + "+" + dodgeRate);
+                if (soulPower > 0) GNotice.Show(TextHelper.GetRoleAttrName((int)eRoleAttribute.SoulPower) + "+" + soulPower);
                 
             }
             else

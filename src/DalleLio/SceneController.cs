@@ -1,7 +1,6 @@
 using System;
 using ZenroNor;
 using IxneNo.Core;
-using OFT.Touch;
 
 namespace DalleLio
 {

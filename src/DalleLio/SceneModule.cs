@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using PelbeRa;
+using PelbeRa; using Skill = ZenroNor.Skill; using Vector3 = UnityEngine.Vector3;
 using ZenroNor;
 using IxneNo.Core;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using IxneNo.Core;
-using CalleZa;
 using UnityEngine;
 using UnityEngine.UI;
 using ZenroNor;

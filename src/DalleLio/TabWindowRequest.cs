@@ -16,7 +16,7 @@ namespace DalleLio
         public int Tab1;
         public int Tab2;
 
-        public TabWindowRequest(eUIWindow name, bool dontReturn, int tab1, int tab2 = 0)
+        public TabWindowRequest(eUIWindow name, bool dontReturn, int tab1 = 0, int tab2 = 0)
         {
             Name = name;
             Tab1 = tab1;

@@ -1,4 +1,3 @@
-using IxneNo.Grid;
 
 namespace DalleLio {
     /// <summary>

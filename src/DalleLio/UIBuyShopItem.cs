@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using CalleZa;
 using IxneNo.Core;
 using ZenroNor;
 using System;

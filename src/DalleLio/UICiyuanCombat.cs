@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using PelbeRa;
+using PelbeRa; using Vector3 = UnityEngine.Vector3;
 using IxneNo.Core;
 using ZenroNor;
 

@@ -1,5 +1,4 @@
 using IxneNo.Core;
-using XLua;
 using Pb = PelbeRa;
 using ZenroNor;
 using CyvoTra;

@@ -1,5 +1,4 @@
 using IxneNo.Core;
-using IxneNo.Grid;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,7 +1,6 @@
 using IxneNo.Core;
 using PelbeRa;
 using ZenroNor;
-using XLua;
 using CyvoTra;
 using UnityEngine.UI;
 using UnityEngine;

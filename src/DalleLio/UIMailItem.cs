@@ -1,4 +1,3 @@
-using IxneNo.Grid;
 using PelbeRa;
 using UnityEngine;
 using UnityEngine.UI;

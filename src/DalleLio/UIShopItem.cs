@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using CalleZa;
 using UnityEngine.EventSystems;
 using ZenroNor;
 using IxneNo.Core;

@@ -30,7 +30,7 @@ namespace DalleLio
         public UINodeContext Current => mCurrent;
 
 
-        public void Init(Transform viewRoot, UITabButton[] tabButtons, int defaultIndex)
+        public void Init(Transform viewRoot, UITabButton[] tabButtons, int defaultIndex = -1)
         {
             var len = tabButtons.Length;
             mViewRoot = viewRoot;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using CalleZa;
 using ZenroNor;
 using IxneNo.Core;
 using System;

@@ -1,4 +1,3 @@
-using OFT;
 using PelbeRa;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,13 +1,11 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using CalleZa;
 using IxneNo.Core;
 using ZenroNor;
 using CyvoTra;
 using PelbeRa;
 using UnityEngine.EventSystems;
-using CodeStage.AntiCheat.ObscuredTypes;
 
 namespace DalleLio
 {

@@ -1,5 +1,4 @@
 using IxneNo.Core;
-using XLua;
 using CyvoTra;
 using Pb = PelbeRa;
 using UnityEngine.UI;

@@ -264,6 +264,9 @@ namespace IxneNo.Core
         Forge,
         Alchemy,
         Puppet,
+        Dazao = Forge,
+        Liandan = Alchemy,
+        Xianlu = Puppet,
     }
 
     //获得途径
