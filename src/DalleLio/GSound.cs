@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace DalleLio
@@ -11,6 +12,8 @@ namespace DalleLio
         private static AudioSource mMusic;
         private static AudioSource mSound;
         private static IResourceReference mMusicRes;
+        // 音效引用按资源缓存，加载过的再播放时直接回调
+        private static Dictionary<string, IResourceReference> mSounds = new Dictionary<string, IResourceReference>();
 
         public static IEnumerator Init()
         {
@@ -35,11 +38,15 @@ namespace DalleLio
 
         public static void PlaySceneSound(string resName, string resBundle)
         {
-            var res = GResource.CreateSound(resName, resBundle);
+            IResourceReference res;
+            if (!mSounds.TryGetValue(resBundle, out res))
+            {
+                res = GResource.CreateSound(resName, resBundle);
+                mSounds.Add(resBundle, res);
+            }
             res.Load(clip =>
             {
                 if (mSound) mSound.PlayOneShot(clip as AudioClip);
-                res.Release();
             });
         }
 

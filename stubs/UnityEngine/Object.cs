@@ -16,7 +16,7 @@ namespace UnityEngine
         [NonSerialized] internal bool mDestroyed;
         [NonSerialized] private string mName;
 
-        public string name { get => mName; set => mName = value; }
+        public virtual string name { get => mName; set => mName = value; }
 
         public static implicit operator bool(Object exists) => !(exists is null) && !exists.mDestroyed;
         public static bool operator ==(Object x, Object y)
@@ -138,6 +138,13 @@ namespace UnityEngine
         internal Component GetComponentAt(int i) => mComponents[i];
         internal IReadOnlyList<Component> Components => mComponents;
 
+        public T[] GetComponents<T>()
+        {
+            var list = new List<T>();
+            foreach (var c in mComponents) if (c is T t && !c.mDestroyed) list.Add(t);
+            return list.ToArray();
+        }
+
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var list = new List<T>();
@@ -226,7 +233,7 @@ namespace UnityEngine
             {
                 foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || f.IsInitOnly) continue;
+                    if (f.IsDefined(typeof(NonSerializedAttribute)) || f.IsInitOnly) continue;
                     if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
                     f.SetValue(dst, Remap(f.GetValue(src), map));
                 }
@@ -258,6 +265,7 @@ namespace UnityEngine
 
         public GameObject gameObject => mGameObject;
         public Transform transform => mGameObject.transform;
+        public override string name { get => mGameObject.name; set => mGameObject.name = value; }
 
         public T GetComponent<T>() => mGameObject.GetComponent<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => mGameObject.GetComponentsInChildren<T>(includeInactive);
