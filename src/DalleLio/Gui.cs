@@ -15,13 +15,13 @@ namespace DalleLio
         // 本层打开的窗口，最后一个在最上面
         public List<WindowInstance> Opened { get; private set; }
         // 被互斥窗口顶掉、关闭后要返回的窗口
-        public Stack<WindowInstance> Returns { get; private set; }
+        public List<WindowInstance> Returns { get; private set; }
 
         public GuiLayer(eUILayer layer, Transform root)
         {
             Layer = layer;
             Opened = new List<WindowInstance>();
-            Returns = new Stack<WindowInstance>();
+            Returns = new List<WindowInstance>();
             Node = BaseContext.Create<UINodeContext>();
             Node.SetParent(root);
             Node.SetActive(true);
@@ -97,18 +97,19 @@ namespace DalleLio
                     {
                         layer.Opened.Remove(other);
                         other.Close();
-                        if (!dontReturn) layer.Returns.Push(other);
+                        if (!dontReturn) layer.Returns.Add(other);
                     }
                 }
             }
             window.Data = data;
+            layer.Returns.Remove(window);
             layer.Opened.Remove(window);
             layer.Opened.Add(window);
             window.Open(layer.Node.Transform, false);
         }
 
         /// <summary>
-        /// 关闭窗口。互斥窗口关闭后返回上一个被顶掉的窗口，dontReturnLast 为 true 时不返回
+        /// 关闭窗口。互斥窗口关闭后返回上一个被顶掉的窗口，dontReturnLast 为 true 时不返回并丢掉它
         /// </summary>
         public static void CloseWindow(eUIWindow name, bool dontReturnLast = false)
         {
@@ -117,9 +118,11 @@ namespace DalleLio
             var layer = GetLayer(window.Layer);
             if (!layer.Opened.Remove(window)) return;
             window.Close();
-            if (window.Mutex && !dontReturnLast && layer.Returns.Count > 0)
+            if (window.Mutex && layer.Returns.Count > 0)
             {
-                var last = layer.Returns.Pop();
+                var last = layer.Returns[layer.Returns.Count - 1];
+                layer.Returns.RemoveAt(layer.Returns.Count - 1);
+                if (dontReturnLast) return;
                 layer.Opened.Add(last);
                 last.Open(layer.Node.Transform, true);
             }
