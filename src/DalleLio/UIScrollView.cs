@@ -53,6 +53,8 @@ namespace DalleLio
                 if (!mNodes.TryGetValue(item, out node))
                 {
                     node = BaseContext.Create<UINodeContext>();
+                    // 行节点以 key 命名，便于按名字找到某一行
+                    node.Transform.name = item.Key;
                     var view = node.CreateView(mSource.ViewType);
                     item.View = view;
                     (view as IScrollItemView)?.SetScrollItem(item);

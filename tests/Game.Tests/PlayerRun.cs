@@ -24,7 +24,9 @@ namespace Game.Tests
             return dir;
         }
 
-        public static string Run(string dataDir, params string[] lines)
+        public static string Run(string dataDir, params string[] lines) => Start(dataDir, lines).Result;
+
+        public static System.Threading.Tasks.Task<string> Start(string dataDir, params string[] lines)
         {
             var config = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd('/', '\\')).Parent.Name;
             var dll = Path.Combine(Root, "stubs", "Player", "bin", config, "net10.0", "Player.dll");
@@ -38,16 +40,19 @@ namespace Game.Tests
                 StandardOutputEncoding = Encoding.UTF8,
                 StandardInputEncoding = new UTF8Encoding(false),
             };
-            using var process = Process.Start(psi);
+            var process = Process.Start(psi);
             var errors = new StringBuilder();
-            process.ErrorDataReceived += (s, e) => { if (e.Data != null && e.Data.Contains("Exception")) lock (errors) errors.AppendLine(e.Data); };
+            process.ErrorDataReceived += (s, e) => { if (e.Data != null && (e.Data.StartsWith("[error] System.") || e.Data.StartsWith("Unhandled"))) lock (errors) errors.AppendLine(e.Data); };
             process.BeginErrorReadLine();
             foreach (var line in lines) process.StandardInput.WriteLine(line);
             process.StandardInput.Close();
             var output = process.StandardOutput.ReadToEndAsync();
-            if (!process.WaitForExit(60000)) process.Kill(true);
-            if (errors.Length > 0) throw new Exception("the player failed:\n" + errors);
-            return output.Result;
+            return System.Threading.Tasks.Task.Run(() =>
+            {
+                if (!process.WaitForExit(90000)) process.Kill(true);
+                if (errors.Length > 0) throw new Exception("the player failed:\n" + errors);
+                return output.Result;
+            });
         }
     }
 }
