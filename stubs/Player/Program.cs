@@ -1,6 +1,8 @@
 // The host's part, a stand-in for the Unity player (not Unity's code): creates the start scene's
 // Main object with a desktop build's inspector settings, runs frames, and takes the user's input
 // as typed lines on standard input: show, click NAME, type NAME TEXT, key KEY, wait SECONDS, quit.
+// Options: --data DIR (PlayerPrefs), --channel NAME (TapTap: with the SDK stand-in of SdkPlugin.cs),
+// --sdk-fail-logins N (for tests: the SDK's next N logins fail).
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -20,10 +22,12 @@ namespace Player
         {
             Console.OutputEncoding = Encoding.UTF8;
             var channel = DalleLio.Main.eChannel.InApp;
+            int failLogins = 0;
             for (int i = 0; i + 1 < args.Length; i++)
             {
                 if (args[i] == "--data") Application.persistentDataPath = args[i + 1];
                 if (args[i] == "--channel") channel = Enum.Parse<DalleLio.Main.eChannel>(args[i + 1]);
+                if (args[i] == "--sdk-fail-logins") failLogins = int.Parse(args[i + 1]);
             }
             var lines = new BlockingCollection<string>();
             new Thread(() =>
@@ -34,6 +38,8 @@ namespace Player
             }) { IsBackground = true }.Start();
 
             var player = new GamePlayer(channel);
+            // A phone build's channels come with the SDK plugin; a desktop in-app build has none.
+            if (channel != DalleLio.Main.eChannel.InApp) player.Main.Plugin = new SdkPlugin { FailLogins = failLogins };
             var clock = Stopwatch.StartNew();
             double waitUntil = 0;
             while (!Application.isQuitting)

@@ -61,6 +61,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J03_SdkLoginFailureAsksToRetryAndTheRetryOpensTheAccount()
+        {
+            var output = PlayerRun.Start("--channel TapTap --sdk-fail-logins 1", PlayerRun.NewDataDir(), new[]
+            {
+                "wait 1.5", "click Confirm", "wait 1", "show", "click Confirm", "wait 1", "show",
+                "type InputAccount tap_" + System.Guid.NewGuid().ToString("N").Substring(0, 8), "type InputPassword 123456", "click Login", "wait 1.5", "show",
+            }).Result;
+            var failed = output.Substring(0, output.LastIndexOf("clicked Confirm"));
+            Assert.Contains("== UIAlert\n  lbTitle: 提示\n  lbContent: 授权失败,是否重新尝试", failed);
+            Assert.DoesNotContain("== UIAccount", failed);
+            var retried = output.Substring(output.LastIndexOf("clicked Confirm"), output.IndexOf("typed InputAccount") - output.LastIndexOf("clicked Confirm"));
+            Assert.DoesNotContain("UIAlert", retried);
+            Assert.Contains("== UIAccount", retried);
+            var loggedIn = After(output, "clicked Login");
+            Assert.Contains("lbContent: 防沉迷已开启，您当前可以正常游戏", loggedIn);
+            Assert.Contains("lbSelectedServer: 青云一区", loggedIn);
+        }
+
+        [Fact]
         public void J05_ServerListTabsAndPickingAServer()
         {
             var (data, account) = NewPlayer();

@@ -26,12 +26,15 @@ namespace Game.Tests
 
         public static string Run(string dataDir, params string[] lines) => Start(dataDir, lines).Result;
 
-        public static System.Threading.Tasks.Task<string> Start(string dataDir, params string[] lines)
+        public static System.Threading.Tasks.Task<string> Start(string dataDir, params string[] lines) => Start("", dataDir, lines);
+
+        /// <summary>options: further command-line options of the player.</summary>
+        public static System.Threading.Tasks.Task<string> Start(string options, string dataDir, string[] lines)
         {
             var config = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd('/', '\\')).Parent.Name;
             var dll = Path.Combine(Root, "stubs", "Player", "bin", config, "net10.0", "Player.dll");
             if (!File.Exists(dll)) throw new FileNotFoundException("build stubs/Player first", dll);
-            var psi = new ProcessStartInfo("dotnet", $"\"{dll}\" --data \"{dataDir}\"")
+            var psi = new ProcessStartInfo("dotnet", $"\"{dll}\" --data \"{dataDir}\" {options}")
             {
                 WorkingDirectory = Root,
                 RedirectStandardInput = true,
