@@ -157,7 +157,7 @@ namespace Game.Tests
             {
                 "click EnterGame", "wait 6", "show", "click Confirm", "wait 1", "show",
             }).ToArray());
-            Thread.Sleep(5000);
+            Thread.Sleep(2500);
             PlayerRun.Run(data, Login(account).Concat(new[] { "click EnterGame", "wait 2" }).ToArray());
             var output = first.Result;
             var alert = output.Substring(output.LastIndexOf("== UIAlert"));
@@ -173,11 +173,12 @@ namespace Game.Tests
             PlayerRun.Run(data, CreateRole(account));
             var player = PlayerRun.Start(data, Login(account).Concat(new[]
             {
-                "click EnterGame", "wait 26", "show", "click Confirm", "wait 3", "show",
+                "click EnterGame", "wait 40", "show", "click Confirm", "wait 3", "show",
             }).ToArray());
+            // The client finds the connection gone when a heartbeat (every 10 s) fails to send.
             Thread.Sleep(6000);
             mFixture.Server.Stop();
-            Thread.Sleep(22000);
+            Thread.Sleep(34000);
             mFixture.Server.Start();
             var output = player.Result;
             var alert = output.Substring(output.IndexOf("== UIAlert"));
