@@ -64,18 +64,20 @@ namespace DalleLio
             }
             else if (isUpdate || item.Data != data)
             {
-                UpdateItem(key, data);
+                SetData(item, data);
             }
         }
 
         public void UpdateItem(string key, object data)
         {
             var item = Find(key);
-            if (item != null)
-            {
-                item.Data = data;
-                if (item.View != null) item.View.Data = data;
-            }
+            if (item != null) SetData(item, data);
+        }
+
+        private void SetData(ScrollItem item, object data)
+        {
+            item.Data = data;
+            if (item.View != null) item.View.Data = data;
         }
 
         public void RemoveItem(string key)

@@ -352,9 +352,13 @@ namespace UnityEngine
             else if (mAwoken && enabled) Send("OnDisable");
         }
 
+        static readonly Dictionary<(Type, string), MethodInfo> sMessages = new Dictionary<(Type, string), MethodInfo>();
+
         internal void Send(string message)
         {
-            var m = GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+            var key = (GetType(), message);
+            if (!sMessages.TryGetValue(key, out var m))
+                sMessages[key] = m = key.Item1.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
             // As in Unity, an exception in a message is logged and the loop goes on.
             try { m?.Invoke(this, null); }
             catch (TargetInvocationException e) { Debug.LogError(e.InnerException); }
