@@ -2,7 +2,7 @@
 // (one-shot) and the game connection, with the client's own PelbeRa messages and framing. Accounts,
 // roles and each player's state live in memory. Where the real server applies game rules it applies
 // the plainest fixed rule: a new account is registered on its first login, a new role starts at the
-// lowest State level with one soul root (the one picked) and 1000 lingshi, an unknown role gets
+// lowest State level with one soul root (the one picked) and the bag of Role.Start (Bag.cs), an unknown role gets
 // S2CLogin code 2, and a role that logs in
 // from a second connection logs the first one out (S2CLogin code 3).
 using System;
@@ -16,6 +16,7 @@ using System.Threading;
 using IxneNo.Core;
 using PelbeRa;
 using MailItem = PelbeRa.MailItem;
+using Panacea = PelbeRa.Panacea;
 
 namespace GameServer
 {
@@ -25,7 +26,7 @@ namespace GameServer
         public string Password;
     }
 
-    public class Role
+    public partial class Role
     {
         public string Gid;
         public string Account;
@@ -35,7 +36,6 @@ namespace GameServer
         public int SoulRoots;
         public int Level;
         public double CreateTime;
-        public long Lingshi = 1000;
         public int CaveLevel = 1;
         public int CaveSettings;
     }
@@ -153,9 +153,10 @@ namespace GameServer
                     Sex = req.Sex == 2 ? 2 : 1,
                     // The client sends the toggle's 0-based index; soul roots are elements 1..5.
                     SoulRoots = 1 << (Math.Clamp(req.SoulRoot, 0, 4) + 1),
-                    Level = (int)Tables.States.DefaultIfEmpty(1).Min(),
+                    Level = (int)Tables.States.Keys.DefaultIfEmpty(1).Min(),
                     CreateTime = NowMs,
                 };
+                role.Start(Tables);
                 mRoles[role.Gid] = role;
                 return new S2CCreateRole { Code = 0, RoleId = role.Gid, RoleName = role.Name };
             }
@@ -179,7 +180,7 @@ namespace GameServer
     }
 
     /// <summary>One connection: reads frames, answers each request from the player's state.</summary>
-    class Session
+    partial class Session
     {
         static readonly S2CLogin LoggedInElsewhere = new S2CLogin { Code = 3 };
 
@@ -207,7 +208,7 @@ namespace GameServer
                     var data = NetMessage.Create(length);
                     data.Code = BitConverter.ToUInt16(header, 4);
                     if (length > 0 && !ReadFully(data.Data, length)) break;
-                    if (PBClass.ToProtoMessage(data, out var msg) == 0) Handle(msg);
+                    if (PBClass.ToProtoMessage(data, out var msg) == 0) lock (this) Handle(msg);
                     data.Recycle();
                 }
             }
@@ -215,6 +216,7 @@ namespace GameServer
             catch (ObjectDisposedException) { }
             finally
             {
+                mCaveTimer?.Dispose();
                 mServer.Forget(mClient);
                 mClient.Close();
             }
@@ -280,10 +282,14 @@ namespace GameServer
                         Data = new Player
                         {
                             Gid = mRole.Gid, Name = mRole.Name, Sex = mRole.Sex, CreateTime = mRole.CreateTime,
-                            Exp = new double[6], Level = mRole.Level, SoulRoots = mRole.SoulRoots,
+                            Exp = mRole.Exp, Level = mRole.Level, SoulRoots = mRole.SoulRoots,
+                            Equipments = mRole.Equipments.Where(e => e != null).ToList(),
+                            UpgradeSettings = mRole.UpgradeSettings, Skills = mRole.Skills.Values.ToList(),
+                            Panaceas = mRole.Panaceas.Select(p => new Panacea { ConfigId = p.Key, Num = p.Value }).ToList(),
                         },
                     });
                     ChangeToHome();
+                    StartCave();
                     break;
                 case C2SHeartBeat _:
                     Send(eEvent.S2CHeartBeat, new S2CHeartBeat { Time = Server.NowMs });
@@ -295,10 +301,29 @@ namespace GameServer
                     ChangeToHome();
                     break;
                 case C2SBagInfo _:
-                    Send(eEvent.S2CBagInfo, new S2CBagInfo
-                    {
-                        Items = new List<BagItem> { new BagItem { Gid = "lingshi-" + mRole.Gid, Id = (long)eItem.Lingshi, Num = mRole.Lingshi, ObtainTime = (long)mRole.CreateTime } },
-                    });
+                    Send(eEvent.S2CBagInfo, new S2CBagInfo { Items = mRole.Bag, RecycleSettings = mRole.RecycleSettings });
+                    break;
+                case C2SUseItem req:
+                    UseItem(req);
+                    break;
+                case C2SRecycleEquipment req:
+                    RecycleEquipment(req);
+                    break;
+                case C2SRecycleEquipSettings req:
+                    mRole.RecycleSettings = req.Settings;
+                    break;
+                case C2SUpgradeLevel req:
+                    UpgradeLevel(req);
+                    break;
+                case C2SUpgradeLvSettings req:
+                    mRole.UpgradeSettings = req.Settings;
+                    Send(eEvent.S2CUpgradeLvSettings, new S2CUpgradeLvSettings { Settings = req.Settings });
+                    break;
+                case C2SUpgradeSkill req:
+                    UpgradeSkill(req);
+                    break;
+                case C2SXisui _:
+                    Xisui();
                     break;
                 case C2SCaveInfo _:
                     Send(eEvent.S2CCaveInfo, new S2CCaveInfo { Level = mRole.CaveLevel, Settings = mRole.CaveSettings });

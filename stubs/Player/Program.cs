@@ -149,7 +149,7 @@ namespace Player
             var toggle = go.GetComponent<Toggle>();
             if (toggle) parts.Add(toggle.isOn ? " (on)" : " (off)");
             var image = go.GetComponent<Image>();
-            if (image && (image.sprite || image.fillAmount < 1))
+            if (image && image.enabled && (image.sprite || image.fillAmount < 1))
                 parts.Add(" <" + (image.sprite ? image.sprite.name : "") + (image.fillAmount < 1 ? " " + image.fillAmount.ToString("0.##") : "") + ">");
             if (go.GetComponents<IPointerClickHandler>().Length > 0) parts.Add(" [click]");
             return parts.Count > 0 ? string.Concat(parts) : null;

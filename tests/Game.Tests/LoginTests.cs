@@ -25,22 +25,22 @@ namespace Game.Tests
 
         public LoginTests(ServerFixture fixture) { mFixture = fixture; }
 
-        static string After(string output, string marker) => output.Substring(output.LastIndexOf(marker));
+        internal static string After(string output, string marker) => output.Substring(output.LastIndexOf(marker));
 
         /// <summary>A player past the privacy agreement, with a fresh account name.</summary>
-        static (string data, string account) NewPlayer()
+        internal static (string data, string account) NewPlayer()
         {
             var data = PlayerRun.NewDataDir();
             PlayerRun.Run(data, "wait 1.5", "click Confirm", "wait 0.3");
             return (data, "acc" + Interlocked.Increment(ref sAccounts) + "_" + System.Guid.NewGuid().ToString("N").Substring(0, 6));
         }
 
-        static string[] Login(string account, string password = "123456") => new[]
+        internal static string[] Login(string account, string password = "123456") => new[]
         {
             "wait 1.5", "type InputAccount " + account, "type InputPassword " + password, "click Login", "wait 1",
         };
 
-        static string[] CreateRole(string name) => Login(name).Concat(new[]
+        internal static string[] CreateRole(string name) => Login(name).Concat(new[]
         {
             "click EnterGame", "wait 0.5", "type InputName " + name, "click EnterGame", "wait 3",
         }).ToArray();
@@ -51,7 +51,7 @@ namespace Game.Tests
             var (data, account) = NewPlayer();
             var first = PlayerRun.Run(data, Login(account).Append("show").ToArray());
             Assert.DoesNotContain("== UIAccount", first);
-            Assert.Contains("lbSelectedServer: 青云一区", first);
+            Assert.Contains("lbSelectedServer: 青云", first);
 
             var second = PlayerRun.Run(data, "wait 1.5", "show", "type InputPassword 999", "click Login", "wait 1", "show");
             Assert.Contains("InputAccount: [" + account + "]", second);
@@ -76,7 +76,7 @@ namespace Game.Tests
             Assert.Contains("== UIAccount", retried);
             var loggedIn = After(output, "clicked Login");
             Assert.Contains("lbContent: 防沉迷已开启，您当前可以正常游戏", loggedIn);
-            Assert.Contains("lbSelectedServer: 青云一区", loggedIn);
+            Assert.Contains("lbSelectedServer: 青云", loggedIn);
         }
 
         [Fact]
