@@ -334,10 +334,19 @@ namespace GameServer
                 case C2SMakeInfo _:
                     Send(eEvent.S2CMakeInfo, new S2CMakeInfo
                     {
-                        ForgeLevels = new List<MakeLevel> { new MakeLevel { Id = 0, Level = 1 } },
-                        PuppetLevels = new List<MakeLevel> { new MakeLevel { Id = 0, Level = 1 } },
-                        AlchemyLevels = new List<MakeLevel> { new MakeLevel { Id = 0, Level = 1 } },
+                        ForgeLevels = mRole.MakeLevels[1].Values.ToList(),
+                        AlchemyLevels = mRole.MakeLevels[2].Values.ToList(),
+                        PuppetLevels = mRole.MakeLevels[3].Values.ToList(),
                     });
+                    break;
+                case C2SMakeItem req:
+                    MakeItem(req);
+                    break;
+                case C2SEquipmentQianghua req:
+                    Qianghua(req);
+                    break;
+                case C2SEquipmentZhuling req:
+                    Zhuling(req);
                     break;
                 case C2STowerInfo _:
                     Send(eEvent.S2CTowerInfo, new S2CTowerInfo { Ticket = NewTicket("TiemTowerSetting") });

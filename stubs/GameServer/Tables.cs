@@ -17,6 +17,8 @@ namespace GameServer
         public Dictionary<long, JsonElement> EquipmentRanks { get; } = new Dictionary<long, JsonElement>();
         public SortedDictionary<long, JsonElement> Skills { get; } = new SortedDictionary<long, JsonElement>();
         public Dictionary<long, JsonElement> States { get; } = new Dictionary<long, JsonElement>();
+        public Dictionary<long, JsonElement> Drawings { get; } = new Dictionary<long, JsonElement>();
+        public Dictionary<long, JsonElement> DrawingLvs { get; } = new Dictionary<long, JsonElement>();
         public JsonElement Globals { get; }
         // 每日次数上限(*Setting[0])：时空塔、妖兽山脉、幻境、次元秘境
         public Dictionary<string, int> MaxCounts { get; } = new Dictionary<string, int>();
@@ -37,6 +39,8 @@ namespace GameServer
             Ids(table.RootElement, "Ciyuans", Ciyuans);
             foreach (var s in Rows(table.RootElement, "States")) States[s.GetProperty("Level").GetInt64()] = s.Clone();
             Rows(table.RootElement, "Skills", Skills);
+            Rows(table.RootElement, "Drawings", Drawings);
+            Rows(table.RootElement, "DrawingLvs", DrawingLvs);
             Rows(table.RootElement, "Items", Items);
             Rows(table.RootElement, "Equipments", Equipments);
             Rows(table.RootElement, "EquipmentRanks", EquipmentRanks);

@@ -83,7 +83,7 @@ namespace Game.Tests
             Assert.DoesNotContain("icon_400101>\n    lbNum", equipment);
             Assert.DoesNotContain("icon_5024", equipment);
             var other = Part(output, "clicked BagOther");
-            Assert.Contains("icon <icon_300001>\n    lbNum: 5\n  BagItem [click]\n    bg <pinzhi_01>\n    icon <icon_201>\n    lbNum: 1000", other);
+            Assert.Contains("icon <icon_300003>\n    lbNum: 5\n  BagItem [click]\n    bg <pinzhi_01>\n    icon <icon_201>\n    lbNum: 1000", other);
             Assert.DoesNotContain("icon_4001", other.Substring(other.IndexOf("lblBagOther")));
         }
 
