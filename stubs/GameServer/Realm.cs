@@ -1,6 +1,6 @@
 // A game server's plain stand-in: realm breakthrough, skills and the cave's 灵气. Fixed rules: every
 // 10 seconds the cave gives each soul root selected in its settings 10 × CalcCaveAbsorbSpeed(level)
-// 灵气 (a new role's cave absorbs for its first root); a breakthrough with at least one selected
+// 灵气 (Cave.cs; a new role's cave absorbs for its first root); a breakthrough with at least one selected
 // root that has the State's ReikiCost always succeeds and spends that cost from each such root (and
 // the State's PillNumber of 破境丹 when that setting is on); a skill is active at level 1 once its
 // root is owned (gongfa) or the role's level reaches its NeedLevel (others); a skill upgrade spends
@@ -54,14 +54,6 @@ namespace GameServer
         {
             mCaveTimer?.Dispose();
             mCaveTimer = new Timer(_ => { lock (this) CaveTick(); }, null, 10000, 10000);
-        }
-
-        void CaveTick()
-        {
-            var produced = mServer.Tables.Globals.GetProperty("HomeProduced").EnumerateArray().Select(v => v.GetDouble()).ToArray();
-            double gain = 10 * (mRole.CaveLevel * produced[0] + produced[1]);
-            for (int root = 1; root <= 5; root++)
-                if ((mRole.CaveSettings & (1 << root)) != 0) SendExp(root, gain);
         }
 
         void SendSkills(IEnumerable<Skill> skills)

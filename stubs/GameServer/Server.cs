@@ -217,6 +217,7 @@ namespace GameServer
             finally
             {
                 mCaveTimer?.Dispose();
+                if (mRole != null) mRole.LastSeen = Server.NowMs;
                 mServer.Forget(mClient);
                 mClient.Close();
             }
@@ -290,6 +291,7 @@ namespace GameServer
                     });
                     ChangeToHome();
                     StartCave();
+                    OfflineReward();
                     break;
                 case C2SHeartBeat _:
                     Send(eEvent.S2CHeartBeat, new S2CHeartBeat { Time = Server.NowMs });
@@ -361,7 +363,17 @@ namespace GameServer
                     Send(eEvent.S2CUpdateShopItems, new S2CUpdateShopItems { Items = shop });
                     break;
                 case C2SCollectLSInfo _:
-                    Send(eEvent.S2CCollectLSInfo, new S2CCollectLSInfo { LastRecoverTime = Server.NowMs });
+                    Send(eEvent.S2CCollectLSInfo, CollectInfo());
+                    break;
+                case C2SCollectLS req:
+                    CollectLS(req);
+                    break;
+                case C2SCaveSettings req:
+                    mRole.CaveSettings = req.Settings;
+                    Send(eEvent.S2CCaveSettings, new S2CCaveSettings { Settings = req.Settings });
+                    break;
+                case C2SUpgradeCave _:
+                    UpgradeCave();
                     break;
                 case C2SYaoShouSenLinInfo _:
                     Send(eEvent.S2CYaoShouSenLinInfo, new S2CYaoShouSenLinInfo { CurLevel = 1, Ticket = NewTicket("MonsterForestSetting") });

@@ -184,7 +184,7 @@ namespace Game.Tests
             var alert = output.Substring(output.IndexOf("== UIAlert"));
             Assert.Contains("lbContent: 服务器已断开连接,是否重新连接", alert);
             var back = After(output, "clicked Confirm");
-            Assert.DoesNotContain("UIAlert", back);
+            Assert.DoesNotContain("服务器已断开连接", back);
             Assert.Contains("== UIHome", back);
         }
     }
