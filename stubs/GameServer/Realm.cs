@@ -77,6 +77,7 @@ namespace GameServer
             mRole.Level++;
             Send(eEvent.S2CUpgradeLevel, new S2CUpgradeLevel { Result = 1, Level = mRole.Level, Exp = mRole.Exp });
             SendSkills(mRole.ActivateSkills(tables));
+            SendTasks();
         }
 
         void UpgradeSkill(C2SUpgradeSkill req)

@@ -40,7 +40,7 @@ namespace GameServer
         public int CaveSettings;
     }
 
-    public class Server
+    public partial class Server
     {
         public static readonly (int Id, string Name)[] GameServers = { (1, "青云一区"), (2, "青云二区") };
 
@@ -157,6 +157,7 @@ namespace GameServer
                     CreateTime = NowMs,
                 };
                 role.Start(Tables);
+                role.StartMails();
                 mRoles[role.Gid] = role;
                 return new S2CCreateRole { Code = 0, RoleId = role.Gid, RoleName = role.Name };
             }
@@ -217,6 +218,7 @@ namespace GameServer
             finally
             {
                 mCaveTimer?.Dispose();
+                StopFight();
                 if (mRole != null) mRole.LastSeen = Server.NowMs;
                 mServer.Forget(mClient);
                 mClient.Close();
@@ -248,13 +250,9 @@ namespace GameServer
             frame.Recycle();
         }
 
-        Ticket NewTicket(string setting) => new Ticket
-        {
-            Remain = mServer.Tables.MaxCounts[setting], BuyCount = 0, LasResetTime = Server.NowMs, LastRecoverTime = Server.NowMs,
-        };
-
         void ChangeToHome()
         {
+            StopFight();
             mSceneStart = Server.NowMs;
             Send(eEvent.S2CChangeScene, new S2CChangeScene { SceneId = "home-" + mRole.Gid, ConfigId = mServer.Tables.HomeScene, TableId = 0 });
         }
@@ -296,6 +294,9 @@ namespace GameServer
                 case C2SHeartBeat _:
                     Send(eEvent.S2CHeartBeat, new S2CHeartBeat { Time = Server.NowMs });
                     break;
+                case C2SSceneReady req when mFight != null && req.SceneId == mFight.SceneId:
+                    FightReady();
+                    break;
                 case C2SSceneReady req:
                     Send(eEvent.S2CSceneReady, new S2CSceneReady { SceneId = req.SceneId, SceneTime = (Server.NowMs - mSceneStart) / 1000.0 });
                     break;
@@ -331,7 +332,10 @@ namespace GameServer
                     Send(eEvent.S2CCaveInfo, new S2CCaveInfo { Level = mRole.CaveLevel, Settings = mRole.CaveSettings });
                     break;
                 case C2SMailList _:
-                    Send(eEvent.S2CMailList, new S2CMailList { Type = 0, Items = new List<MailItem>() });
+                    Send(eEvent.S2CMailList, new S2CMailList { Type = 0, Items = mRole.Mails });
+                    break;
+                case C2SOperateMail req:
+                    OperateMail(req);
                     break;
                 case C2SMakeInfo _:
                     Send(eEvent.S2CMakeInfo, new S2CMakeInfo
@@ -351,16 +355,38 @@ namespace GameServer
                     Zhuling(req);
                     break;
                 case C2STowerInfo _:
-                    Send(eEvent.S2CTowerInfo, new S2CTowerInfo { Ticket = NewTicket("TiemTowerSetting") });
+                    Send(eEvent.S2CTowerInfo, TowerInfo());
+                    break;
+                case C2STowerSettings req:
+                    mRole.TowerSettings = req.Settings;
+                    Send(eEvent.S2CTowerSettings, new S2CTowerSettings { Settings = req.Settings });
+                    break;
+                case C2SAddTowerCount _:
+                    if (BuyTicket("TiemTowerSetting")) Send(eEvent.S2CTowerInfo, TowerInfo());
+                    break;
+                case C2SEnterTower _:
+                    EnterTower();
+                    break;
+                case C2STowerBuffs _:
+                    Send(eEvent.S2CTowerBuffs, new S2CTowerBuffs { States = mRole.TowerBuffs });
+                    break;
+                case C2SActiveTowerBuff req:
+                    ActiveTowerBuff(req);
                     break;
                 case C2STaskInfo _:
-                    Send(eEvent.S2CUpdateTasks, new S2CUpdateTasks { Items = new List<TaskItem>() });
+                    SendTasks();
                     break;
-                case C2SShopInfo _:
-                    var shop = mServer.Tables.Exchanges.Select(id => new ShopItem { ConfigId = id, Remain = 0 }).ToList();
-                    // The client needs at least one entry; an id it does not know is skipped.
-                    if (shop.Count == 0) shop.Add(new ShopItem());
-                    Send(eEvent.S2CUpdateShopItems, new S2CUpdateShopItems { Items = shop });
+                case C2SGainTaskReward req:
+                    GainTaskReward(req);
+                    break;
+                case C2SShopInfo req:
+                    SendShop(mServer.Tables.Exchanges.Where(e => e.Value.GetProperty("Type").GetInt32() == req.Type).Select(e => e.Key));
+                    break;
+                case C2SBuyShopItem req:
+                    BuyShopItem(req);
+                    break;
+                case C2SRanking req:
+                    Ranking(req);
                     break;
                 case C2SCollectLSInfo _:
                     Send(eEvent.S2CCollectLSInfo, CollectInfo());
@@ -376,14 +402,48 @@ namespace GameServer
                     UpgradeCave();
                     break;
                 case C2SYaoShouSenLinInfo _:
-                    Send(eEvent.S2CYaoShouSenLinInfo, new S2CYaoShouSenLinInfo { CurLevel = 1, Ticket = NewTicket("MonsterForestSetting") });
+                    Send(eEvent.S2CYaoShouSenLinInfo, ForestInfo());
+                    break;
+                case C2SEnterYaoShouSenLin _:
+                    EnterForest();
+                    break;
+                case C2SNextYaoShouLevel _:
+                    NextForestLevel();
+                    break;
+                case C2SSaodangYaoShouSenLin _:
+                    Saodang();
+                    break;
+                case C2SAddYaoShouSenLinCount _:
+                    if (BuyTicket("MonsterForestSetting")) Send(eEvent.S2CYaoShouSenLinInfo, ForestInfo());
                     break;
                 case C2SHuanjingInfo _:
-                    Send(eEvent.S2CHuanjingInfo, new S2CHuanjingInfo { SelectedState = 1, States = new int[3], Ticket = NewTicket("HuangJingSetting") });
+                    Send(eEvent.S2CHuanjingInfo, HuanjingInfo());
+                    break;
+                case C2SSelectHuanjingDifficulty req:
+                    mRole.HuanjingState = req.State;
+                    mRole.HuanjingDifficulty = req.Difficulty;
+                    Send(eEvent.S2CSelectHuanjingDifficulty, new S2CSelectHuanjingDifficulty { State = req.State, Difficulty = req.Difficulty });
+                    break;
+                case C2SAddHuanjingCount _:
+                    if (BuyTicket("HuangJingSetting")) Send(eEvent.S2CHuanjingInfo, HuanjingInfo());
+                    break;
+                case C2SEnterHuanjing _:
+                    EnterHuanjing();
+                    break;
+                case C2SGainHuanjingRewards req:
+                    GainHuanjingRewards(req);
                     break;
                 case C2SCiyuanInfo req:
-                    long day = Server.NowMs / 86400000 * 86400000;
-                    Send(eEvent.S2CCiyuanInfo, new S2CCiyuanInfo { ConfigId = req.ConfigId, OpenTime = day, CloseTime = day + 86400000, Ticket = NewTicket("CiYuanSetting") });
+                    Send(eEvent.S2CCiyuanInfo, CiyuanInfo(req.ConfigId));
+                    break;
+                case C2SAddCiyuanCount _:
+                    if (BuyTicket("CiYuanSetting")) Send(eEvent.S2CCiyuanInfo, CiyuanInfo(mServer.Tables.Ciyuans.Keys.Min()));
+                    break;
+                case C2SEnterCiyuan req:
+                    EnterCiyuan(req);
+                    break;
+                case C2SReliveNow _:
+                    ReliveNow();
                     break;
             }
         }

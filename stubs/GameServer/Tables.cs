@@ -9,9 +9,14 @@ namespace GameServer
 {
     public class Tables
     {
-        public string HomeScene { get; }
-        public List<long> Exchanges { get; } = new List<long>();
-        public List<long> Ciyuans { get; } = new List<long>();
+        public string HomeScene => SceneOf("ZenroNor.HomeScene");
+        /// <summary>SceneDB ConfigName of the first scene of each Type.</summary>
+        public Dictionary<string, string> Scenes { get; } = new Dictionary<string, string>();
+        public SortedDictionary<long, JsonElement> Exchanges { get; } = new SortedDictionary<long, JsonElement>();
+        public SortedDictionary<long, JsonElement> Tasks { get; } = new SortedDictionary<long, JsonElement>();
+        public Dictionary<long, JsonElement> Ciyuans { get; } = new Dictionary<long, JsonElement>();
+        public Dictionary<long, JsonElement> Maps { get; } = new Dictionary<long, JsonElement>();
+        public Dictionary<long, JsonElement> Huanjings { get; } = new Dictionary<long, JsonElement>();
         public SortedDictionary<long, JsonElement> Items { get; } = new SortedDictionary<long, JsonElement>();
         public Dictionary<long, JsonElement> Equipments { get; } = new Dictionary<long, JsonElement>();
         public Dictionary<long, JsonElement> EquipmentRanks { get; } = new Dictionary<long, JsonElement>();
@@ -20,8 +25,6 @@ namespace GameServer
         public Dictionary<long, JsonElement> Drawings { get; } = new Dictionary<long, JsonElement>();
         public Dictionary<long, JsonElement> DrawingLvs { get; } = new Dictionary<long, JsonElement>();
         public JsonElement Globals { get; }
-        // 每日次数上限(*Setting[0])：时空塔、妖兽山脉、幻境、次元秘境
-        public Dictionary<string, int> MaxCounts { get; } = new Dictionary<string, int>();
 
         public Tables(string root)
         {
@@ -31,12 +34,15 @@ namespace GameServer
                 var scenes = unity.RootElement.GetProperty("Variables").EnumerateArray()
                     .First(v => v.GetProperty("Name").GetString() == "SceneDB").GetProperty("Value").GetString();
                 using var sceneDb = JsonDocument.Parse(scenes);
-                HomeScene = sceneDb.RootElement.EnumerateArray()
-                    .First(s => s.GetProperty("Type").GetString() == "ZenroNor.HomeScene").GetProperty("ConfigName").GetString();
+                foreach (var s in sceneDb.RootElement.EnumerateArray())
+                    Scenes.TryAdd(s.GetProperty("Type").GetString(), s.GetProperty("ConfigName").GetString());
             }
             using var table = JsonDocument.Parse(File.ReadAllText(Path.Combine(dir, "TableDB.json")));
-            Ids(table.RootElement, "Exchanges", Exchanges);
-            Ids(table.RootElement, "Ciyuans", Ciyuans);
+            Rows(table.RootElement, "Exchanges", Exchanges);
+            Rows(table.RootElement, "Tasks", Tasks);
+            Rows(table.RootElement, "Ciyuans", Ciyuans);
+            Rows(table.RootElement, "Maps", Maps);
+            Rows(table.RootElement, "Huanjings", Huanjings);
             foreach (var s in Rows(table.RootElement, "States")) States[s.GetProperty("Level").GetInt64()] = s.Clone();
             Rows(table.RootElement, "Skills", Skills);
             Rows(table.RootElement, "Drawings", Drawings);
@@ -44,9 +50,7 @@ namespace GameServer
             Rows(table.RootElement, "Items", Items);
             Rows(table.RootElement, "Equipments", Equipments);
             Rows(table.RootElement, "EquipmentRanks", EquipmentRanks);
-            var globals = Globals = table.RootElement.GetProperty("GlobalValues").Clone();
-            foreach (var name in new[] { "TiemTowerSetting", "MonsterForestSetting", "HuangJingSetting", "CiYuanSetting" })
-                MaxCounts[name] = globals.TryGetProperty(name, out var v) ? v[0].GetInt32() : 0;
+            Globals = table.RootElement.GetProperty("GlobalValues").Clone();
         }
 
         static IEnumerable<JsonElement> Rows(JsonElement root, string name) =>
@@ -57,15 +61,13 @@ namespace GameServer
             foreach (var row in Rows(root, name)) rows[row.GetProperty("Id").GetInt64()] = row.Clone();
         }
 
+        public string SceneOf(string type) => Scenes[type];
+
         public JsonElement State(long level) => States.GetValueOrDefault(level);
 
         public long ItemType(long id) => Items.TryGetValue(id, out var item) ? item.GetProperty("Type").GetInt64() : 0;
 
         public JsonElement EquipmentOf(long itemId) => Equipments[Items[itemId].GetProperty("LinkId").GetInt64()];
 
-        static void Ids(JsonElement root, string name, List<long> ids)
-        {
-            foreach (var row in Rows(root, name)) ids.Add(row.GetProperty("Id").GetInt64());
-        }
     }
 }

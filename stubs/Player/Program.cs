@@ -124,6 +124,13 @@ namespace Player
                 sb.AppendLine("== " + window.name);
                 Describe(window, 1, sb);
             }
+            // The scene's overhead bars and combat texts, drawn on the 3D canvas.
+            var canvas = UICanvas3D.Canvas3D.transform;
+            if (canvas.childCount > 0)
+            {
+                sb.AppendLine("== Canvas3D");
+                Describe(canvas, 1, sb);
+            }
             return sb.ToString();
         }
 

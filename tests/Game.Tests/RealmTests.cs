@@ -17,12 +17,12 @@ namespace Game.Tests
             Assert.Contains("lbContent: 尚未拥有该灵根", refused);
             Assert.Contains("Toggle (off) [click]\n  lbName: 木灵根(成功率+10%)", refused);
             var ready = RoleTests.Part(output, "clicked ToggleUseItem");
-            Assert.Contains("Toggle (on) [click]\n  lbName: 金灵根(成功率+10%)\n  lbCost: 金灵气:100/100", ready);
+            Assert.Contains("Toggle (on) [click]\n  lbName: 金灵根(成功率+10%)\n  lbCost: 金灵气:100/10", ready);
             Assert.Contains("ToggleUseItem (on) [click]\n  lbCostItem: 破境丹:5/1\n  lbUpgradeRate: 突破成功率:65%", ready);
             var done = LoginTests.After(output, "clicked Upgrade");
             Assert.Contains("lbContent: 突破成功", done);
             Assert.Contains("lbCurLevel: 当前境界:炼气2层\n  lbNextLevel: 下一境界:炼气3层", done);
-            Assert.Contains("lbCost: 金灵气:0/200", done);
+            Assert.Contains("lbCost: 金灵气:90/10", done);
             Assert.Contains("lbCostItem: 破境丹:4/1", done);
             Assert.Contains("lbStateName: 炼气2层", done);
         }
