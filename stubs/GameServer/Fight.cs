@@ -138,7 +138,7 @@ namespace GameServer
             Send(eEvent.S2CSkillHitResult, new S2CSkillHitResult { Hit = true, Attacker = attacker.RoleId, Defender = defender.RoleId, ResultValue = damage, HitTime = SceneTime, Formula = 1 });
             Send(eEvent.S2CUpdateRoleHealth, new S2CUpdateRoleHealth { RoleId = defender.RoleId, Health = defender.Health, MaxHealth = defender.MaxHealth });
             if (defender.Health > 0) return;
-            Send(eEvent.S2CRoleDie, new S2CRoleDie { RoleId = defender.RoleId, Killer = attacker.Player?.Name ?? "妖兽", DeadTime = SceneTime });
+            Send(eEvent.S2CRoleDie, new S2CRoleDie { RoleId = defender.RoleId, Killer = attacker.RoleId, DeadTime = SceneTime });
             if (defender != mFight.Hero) return;
             if (mFight.HeroDied != null) mFight.HeroDied();
             else
