@@ -51,6 +51,8 @@ namespace DalleLio
 
         private void Update()
         {
+            // GM 面板：按 F1 打开
+            if (Input.GetKeyDown(KeyCode.F1)) Gui.OpenWindow(eUIWindow.GMPanel);
             GMain.Update();
         }
 

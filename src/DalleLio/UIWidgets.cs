@@ -27,13 +27,24 @@ namespace DalleLio
     }
 
     /// <summary>
-    /// 红点，数量大于0时显示
+    /// 红点，数量大于0时显示第一个子节点(有文本时显示数量)；Key 为 eReddot 名字时按 ReddotManager 的计数刷新
     /// </summary>
     public class UIReddot : MonoBehaviour
     {
+        public string Key;
+
         public void UpdateReddot(int count)
         {
-            gameObject.SetActive(count > 0);
+            if (transform.childCount == 0) return;
+            var dot = transform.GetChild(0);
+            dot.gameObject.SetActive(count > 0);
+            var text = dot.GetComponent<Text>();
+            if (text != null) text.text = count.ToString();
+        }
+
+        private void Update()
+        {
+            if (!string.IsNullOrEmpty(Key)) UpdateReddot(ReddotManager.GetReddot(Key));
         }
     }
 

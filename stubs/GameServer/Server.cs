@@ -291,6 +291,9 @@ namespace GameServer
                     StartCave();
                     OfflineReward();
                     break;
+                case C2SGm req:
+                    Console.WriteLine("gm " + mRole?.Name + ": " + req.Name + " " + req.Value);
+                    break;
                 case C2SHeartBeat _:
                     Send(eEvent.S2CHeartBeat, new S2CHeartBeat { Time = Server.NowMs });
                     break;

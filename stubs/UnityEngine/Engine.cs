@@ -72,7 +72,7 @@ namespace UnityEngine
         public static void SetString(string key, string value) => Set(key, value);
     }
 
-    public enum KeyCode { None, A, D, S, W }
+    public enum KeyCode { None, A, D, S, W, F1 }
 
     /// <summary>Keys pressed by the host are down for one frame and up the next.</summary>
     public static class Input
