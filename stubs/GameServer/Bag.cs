@@ -151,7 +151,7 @@ namespace GameServer
                 return (mRole.RecycleSettings & (1 << cfg.GetProperty("Quality").GetInt32() | 1 << 5 + cfg.GetProperty("Rank").GetInt32())) != 0;
             }).ToList();
             if (pieces.Count == 0) return;
-            var param = tables.Globals.GetProperty("EquipmentRecycling").EnumerateArray().Select(v => v.GetDouble()).ToArray();
+            var param = tables.Numbers("EquipmentRecycling");
             double gain = 0;
             foreach (var piece in pieces)
             {

@@ -25,7 +25,7 @@ namespace GameServer
     {
         double CaveGain()
         {
-            var produced = mServer.Tables.Globals.GetProperty("HomeProduced").EnumerateArray().Select(v => v.GetDouble()).ToArray();
+            var produced = mServer.Tables.Numbers("HomeProduced");
             return 10 * (mRole.CaveLevel * produced[0] + produced[1]);
         }
 
@@ -49,8 +49,8 @@ namespace GameServer
 
         void UpgradeCave()
         {
-            var cost = mServer.Tables.Globals.GetProperty("HomeUpgradeCost").EnumerateArray().Select(v => v.GetInt64()).ToArray();
-            long price = Math.Min(cost[0] * (long)Math.Ceiling((double)mRole.CaveLevel / cost[1]), cost[2]);
+            var cost = mServer.Tables.Numbers("HomeUpgradeCost");
+            long price = (long)Math.Min(cost[0] * Math.Ceiling(mRole.CaveLevel / cost[1]), cost[2]);
             if (mRole.Count((long)eItem.Lingshi) < price) return;
             SendBag(new[] { mRole.Take((long)eItem.Lingshi, price) });
             mRole.CaveLevel++;

@@ -33,7 +33,6 @@ namespace GameServer
         public Action End;
         public Action HeroDied;
         public double HitBack = Session.HitBack;
-        public long CiyuanId;
         public bool Over;
     }
 
@@ -44,7 +43,7 @@ namespace GameServer
         Fight mFight;
         Timer mFightTimer;
 
-        int[] Setting(string name) => mServer.Tables.Globals.GetProperty(name).EnumerateArray().Select(v => v.GetInt32()).ToArray();
+        int[] Setting(string name) => mServer.Tables.Numbers(name).Select(v => (int)v).ToArray();
 
         /// <summary>The role's ticket of a mode, reset each day and recovered over time.</summary>
         Ticket Ticket(string setting)

@@ -135,7 +135,6 @@ namespace GameServer
             {
                 Level = (int)(req.ConfigId - 1000), Killer = mRole.Name, Rewards = Drops(row, "Drop1", "Drop3"),
             }));
-            mFight.CiyuanId = req.ConfigId;
             mServer.SetCiyuan(this, req.ConfigId);
             mFight.HitBack = 400;
             mFight.Foes = Wave(mFight.SceneId, 1, "102", 2, 300, 0);

@@ -35,8 +35,6 @@ namespace GameServer
 
         static List<long> List(JsonElement row, string name) => row.GetProperty(name).EnumerateArray().Select(v => v.GetInt64()).ToList();
 
-        double Global(string name, int index) => mServer.Tables.Globals.GetProperty(name)[index].GetDouble();
-
         void MakeItem(C2SMakeItem req)
         {
             var tables = mServer.Tables;
@@ -44,10 +42,10 @@ namespace GameServer
             long type = Get(drawing, "Type");
             var levels = mRole.MakeLevels[type];
             var skill = levels[0];
-            var materials = drawing.GetProperty("Materials").EnumerateArray().Select(m => m.GetString().Split(':').Select(long.Parse).ToArray()).ToList();
+            var materials = drawing.GetProperty("Materials").EnumerateArray().Select(m => Tables.ItemCount(m.GetString())).ToList();
             if (skill.Level < Get(drawing, "Level") || materials.Any(m => mRole.Count(m[0]) < m[1])) return;
             if (!levels.TryGetValue(req.ConfigId, out var level)) levels[req.ConfigId] = level = new MakeLevel { Id = req.ConfigId };
-            var product = drawing.GetProperty("Product" + (level.Level + 1))[0].GetString().Split(':').Select(long.Parse).ToArray();
+            var product = Tables.ItemCount(drawing.GetProperty("Product" + (level.Level + 1))[0].GetString());
             var changed = materials.Select(m => mRole.Take(m[0], m[1])).ToList();
             changed.AddRange(mRole.Add(tables, product[0], product[1]));
             SendBag(changed);
@@ -64,7 +62,8 @@ namespace GameServer
             skill.Exp += lv.ValueKind == JsonValueKind.Object ? List(lv, "Exp").ElementAtOrDefault(level.Level) : 1;
             string param = type == 1 ? "LianqiExperience" : "LiandanExperience";
             long l = skill.Level;
-            double next = type == 1 ? l * l * l * Global(param, 0) + l * Global(param, 1) : l * l * l * Global(param, 0) + Global(param, 1);
+            var p = mServer.Tables.Numbers(param);
+            double next = type == 1 ? l * l * l * p[0] + l * p[1] : l * l * l * p[0] + p[1];
             if (skill.Exp >= next)
             {
                 skill.Level++;
@@ -105,11 +104,12 @@ namespace GameServer
             int type = req.Type, old = (int)data["ZhulingType"];
             if (item == null || type < 1 || type > 5 || old != 0 && old != type) return;
             long level = (long)data["ZhulingLevel"], rank = Get(cfg, "Rank");
+            var p = mServer.Tables.Numbers("ZhuLingCost");
             double spent = 0;
             int done = 0;
             for (int i = 0; i < Math.Max(req.Count, 1) && level < Get(cfg, "MaxLevelZL"); i++, done++, level++)
             {
-                double cost = (level + 1) * (level + 1) * (level + 1) * rank * Global("ZhuLingCost", 0) + (level + 1) * rank * Global("ZhuLingCost", 1);
+                double cost = (level + 1) * (level + 1) * (level + 1) * rank * p[0] + (level + 1) * rank * p[1];
                 if (mRole.Exp[type] - spent < cost) break;
                 spent += cost;
             }

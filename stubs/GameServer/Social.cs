@@ -77,7 +77,7 @@ namespace GameServer
         /// <summary>Adds an "id:num" reward to the bag and returns the changed entries.</summary>
         List<BagItem> Reward(string reward)
         {
-            var parts = reward.Split(':').Select(long.Parse).ToArray();
+            var parts = Tables.ItemCount(reward);
             return mRole.Add(mServer.Tables, parts[0], parts[1]);
         }
 

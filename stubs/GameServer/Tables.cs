@@ -63,6 +63,12 @@ namespace GameServer
 
         public string SceneOf(string type) => Scenes[type];
 
+        /// <summary>A list of numbers in GlobalValues.</summary>
+        public double[] Numbers(string name) => Globals.GetProperty(name).EnumerateArray().Select(v => v.GetDouble()).ToArray();
+
+        /// <summary>An "id:num" entry of a reward, material or attachment list.</summary>
+        public static long[] ItemCount(string entry) => entry.Split(':').Select(long.Parse).ToArray();
+
         public JsonElement State(long level) => States.GetValueOrDefault(level);
 
         public long ItemType(long id) => Items.TryGetValue(id, out var item) ? item.GetProperty("Type").GetInt64() : 0;
