@@ -52,7 +52,7 @@ namespace DalleLio
         }
 
         /// <summary>
-        /// 没有就添加，有就替换数据；isUpdate 为 true 时即使是同一对象也刷新这一行
+        /// 没有就添加，有就替换数据并刷新这一行(同一对象也刷新)
         /// </summary>
         public void AddOrUpdateItem(string key, object data, bool isUpdate = false)
         {
@@ -62,7 +62,7 @@ namespace DalleLio
                 mItems.Add(new ScrollItem() { Key = key, Data = data, Source = this });
                 TriggerUpdate();
             }
-            else if (isUpdate || item.Data != data)
+            else
             {
                 SetData(item, data);
             }

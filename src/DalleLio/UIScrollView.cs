@@ -29,6 +29,8 @@ namespace DalleLio
             if (mSource != null)
             {
                 mSource.Changed -= Refresh;
+                // 解绑时清空数据源：视图每次显示时重新填入自己的行
+                mSource.Clear();
                 mSource = null;
             }
             foreach (var kv in mNodes) Release(kv.Key, kv.Value);

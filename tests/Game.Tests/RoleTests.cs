@@ -77,7 +77,7 @@ namespace Game.Tests
         [Fact]
         public void J13_BagTabsListTheirCategoryWithTheBetterEquipmentArrow()
         {
-            var output = Play(OpenBag.Concat(new[] { "click BagEquip", "wait 0.5", "show", "click BagOther", "wait 0.5", "show" }).ToArray());
+            var output = Play(OpenBag.Concat(new[] { "click BagAll", "wait 0.5", "click BagEquip", "wait 0.5", "show", "click BagPanacea", "wait 0.5", "click BagOther", "wait 0.5", "show" }).ToArray());
             var equipment = Part(output, "clicked BagEquip");
             Assert.Contains("icon <icon_400102>\n    lbNum: Lv.1\n    Arrow <arrow>\n  BagItem [click]\n    bg <pinzhi_01>\n    icon <icon_400201>", equipment);
             Assert.DoesNotContain("icon_400101>\n    lbNum", equipment);

@@ -61,7 +61,7 @@ namespace Game.Tests
             Assert.Contains("InputField: [3]\n  lbCost: 需要灵石:600", tooMany);
             var bought = output.Substring(output.LastIndexOf("typed InputField"));
             Assert.Contains("lbContent: 兑换成功", bought);
-            Assert.Contains("lbNum: 库存:0", bought);
+            Assert.Contains("lbName: 洗髓丹\n  lbNum: 库存:0\n  lbPrice: 单价:200\n  Buy [click]", bought);
             Assert.Contains("lbLingShi: 600", bought);
         }
 
