@@ -86,6 +86,10 @@ namespace DalleLio {
 				go.transform.SetParent(null);
 			}
             mLoadedHandler = null;
+			// Released while loading, it leaves the loader's waiting list, so a reuse asks again.
+			if(Status == eResourceStatus.Loading) {
+				Status = eResourceStatus.None;
+			}
 			mLoader.RemoveReference(this);
 		}
 		public void Load(ResLoadedHandler handler) {

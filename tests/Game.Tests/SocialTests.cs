@@ -28,6 +28,14 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J30_AttachmentCellsShowAfterUnusedAssetsWereUnloaded()
+        {
+            var output = RoleTests.Play("wait 10", "click ClickMail", "wait 1", "click UIMail/notice/MailItem", "wait 0.5", "click CloseWindow", "wait 0.5",
+                "click UIMail/welcome/MailItem", "wait 0.5", "show");
+            Assert.Contains("icon <icon_300001>\n    lbNum: 10", RoleTests.Part(output, "clicked UIMail/welcome/MailItem"));
+        }
+
+        [Fact]
         public void J32_AFinishedTaskIsClaimedOnceAndAnUnfinishedOneSendsNothing()
         {
             var output = RoleTests.Play("click ClickWanbaolou", "wait 1", "show", "click UIWanbaolou/1002/TaskItem/Button", "wait 0.5",
