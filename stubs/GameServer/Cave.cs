@@ -2,7 +2,7 @@
 // always succeeds and costs CalcCaveUpgradeCost(level) lingshi; a collect gives 100 lingshi, at
 // most CollectionTimes a day and one a minute; the ad collect (type 2) first hands out an order and
 // pays when the client returns it after the video; at login the cave's 灵气 for the whole 10-second
-// periods the player was away is paid as the offline reward.
+// periods the player was away is paid as the offline reward, and the login reply carries it.
 using System;
 using System.Linq;
 using IxneNo.Core;
@@ -36,15 +36,16 @@ namespace GameServer
                 if ((mRole.CaveSettings & (1 << root)) != 0) SendExp(root, gain);
         }
 
-        void OfflineReward()
+        /// <summary>Adds the offline reward to the role's 灵气 and returns its message, or null when there is none.</summary>
+        S2COfflineReward OfflineReward()
         {
             long periods = mRole.LastSeen > 0 ? (Server.NowMs - mRole.LastSeen) / 10000 : 0;
             int roots = Enumerable.Range(1, 5).Count(r => (mRole.CaveSettings & (1 << r)) != 0);
-            if (periods < 1 || roots == 0) return;
+            if (periods < 1 || roots == 0) return null;
             double gain = periods * CaveGain();
             for (int root = 1; root <= 5; root++)
                 if ((mRole.CaveSettings & (1 << root)) != 0) mRole.Exp[root] += gain;
-            Send(eEvent.S2COfflineReward, new S2COfflineReward { Time = (Server.NowMs - mRole.LastSeen) / 1000.0, Exp = gain * roots });
+            return new S2COfflineReward { Time = (Server.NowMs - mRole.LastSeen) / 1000.0, Exp = gain * roots };
         }
 
         void UpgradeCave()

@@ -53,7 +53,7 @@ namespace GameServer
         void StartCave()
         {
             mCaveTimer?.Dispose();
-            mCaveTimer = new Timer(_ => { lock (this) CaveTick(); }, null, 10000, 10000);
+            mCaveTimer = new Timer(_ => { lock (this) if (mRole != null) CaveTick(); }, null, 10000, 10000);
         }
 
         void SendSkills(IEnumerable<Skill> skills)

@@ -4,7 +4,8 @@
 // the plainest fixed rule: a new account is registered on its first login, a new role starts at the
 // lowest State level with one soul root (the one picked) and the bag of Role.Start (Bag.cs), an unknown role gets
 // S2CLogin code 2, and a role that logs in
-// from a second connection logs the first one out (S2CLogin code 3).
+// from a second connection logs the first one out (S2CLogin code 3): that connection stays open, but
+// answers only login requests and heartbeats and no longer acts for the role.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -217,9 +218,7 @@ namespace GameServer
             catch (ObjectDisposedException) { }
             finally
             {
-                mCaveTimer?.Dispose();
-                StopFight();
-                if (mRole != null) mRole.LastSeen = Server.NowMs;
+                Leave();
                 mServer.Forget(mClient);
                 mClient.Close();
             }
@@ -257,8 +256,32 @@ namespace GameServer
             Send(eEvent.S2CChangeScene, new S2CChangeScene { SceneId = "home-" + mRole.Gid, ConfigId = mServer.Tables.HomeScene, TableId = 0 });
         }
 
+        /// <summary>The role logged in from another connection: this one is told so and stops acting for it.</summary>
+        void LogOut()
+        {
+            lock (this)
+            {
+                if (mRole == null) return;   // closed already
+                Send(eEvent.S2CLogin, LoggedInElsewhere);
+                Leave();
+            }
+        }
+
+        /// <summary>No more ticks or fights for the role, which was last seen now.</summary>
+        void Leave()
+        {
+            lock (this)
+            {
+                mCaveTimer?.Dispose();
+                StopFight();
+                if (mRole != null) mRole.LastSeen = Server.NowMs;
+                mRole = null;
+            }
+        }
+
         void Handle(ProtoMessage msg)
         {
+            if (mRole == null && !(msg is C2SLoginAccount || msg is C2SCreateRole || msg is C2SLogin || msg is C2SHeartBeat)) return;
             switch (msg)
             {
                 case C2SLoginAccount req:
@@ -274,7 +297,8 @@ namespace GameServer
                         Send(eEvent.S2CLogin, new S2CLogin { Code = 2, Time = Server.NowMs });
                         break;
                     }
-                    mServer.SetOnline(mRole, this)?.Send(eEvent.S2CLogin, LoggedInElsewhere);
+                    mServer.SetOnline(mRole, this)?.LogOut();
+                    var reward = OfflineReward();
                     Send(eEvent.S2CLogin, new S2CLogin
                     {
                         Code = 0, Time = Server.NowMs,
@@ -289,7 +313,7 @@ namespace GameServer
                     });
                     ChangeToHome();
                     StartCave();
-                    OfflineReward();
+                    if (reward != null) Send(eEvent.S2COfflineReward, reward);
                     break;
                 case C2SGm req:
                     Console.WriteLine("gm " + mRole?.Name + ": " + req.Name + " " + req.Value);

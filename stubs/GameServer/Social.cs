@@ -1,6 +1,7 @@
 // A game server's plain stand-in: mail, tasks, shop and ranking. Fixed rules: a new role gets a
-// welcome mail with an attachment and a notice mail; claiming all takes every unclaimed attachment
-// and deleting all removes every read mail with nothing left to claim. A task's progress is the
+// welcome mail with an attachment and a notice mail; claiming an attachment marks its mail 3 (claimed),
+// claiming all takes every unclaimed attachment and deleting all removes every read mail with nothing
+// left to claim. A task's progress is the
 // role's level (the tables' tasks are REACH_LEVEL ones); it can be claimed once the level reaches
 // its Num. A shop item's stock starts at its Exchange.Stock and is priced in lingshi (type 1) or
 // prestige (type 2). The ranking lists the roles of the player's server whose level is in the
@@ -117,7 +118,7 @@ namespace GameServer
             if (req.Type == 3)
             {
                 foreach (var mail in mails)
-                    if (req.Gid != null || mail.Status == 2 || mail.Status == 1 && string.IsNullOrEmpty(mail.Attachments)) mRole.Mails.Remove(mail);
+                    if (req.Gid != null || mail.Status == 3 || mail.Status == 1 && string.IsNullOrEmpty(mail.Attachments)) mRole.Mails.Remove(mail);
                 Send(eEvent.S2CMailList, new S2CMailList { Type = 0, Items = mRole.Mails });
                 return;
             }
@@ -128,7 +129,7 @@ namespace GameServer
                 if (req.Type == 1 && mail.Status == 0) mail.Status = 1;
                 else if (req.Type == 2 && mail.Status < 2 && !string.IsNullOrEmpty(mail.Attachments))
                 {
-                    mail.Status = 2;
+                    mail.Status = 3;
                     foreach (var reward in mail.Attachments.Split(',')) bag.AddRange(Reward(reward));
                 }
                 else continue;

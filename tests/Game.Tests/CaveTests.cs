@@ -16,9 +16,10 @@ namespace Game.Tests
             var (data, account) = LoginTests.NewPlayer();
             PlayerRun.Run(data, LoginTests.CreateRole(account));
             Thread.Sleep(11000);
-            var output = PlayerRun.Run(data, Enter(account).Append("show").ToArray());
+            var output = PlayerRun.Run(data, Enter(account).Concat(new[] { "show", "click Xiuwei", "wait 0.5", "show" }).ToArray());
             Assert.Contains("== UIAlert\n  lbTitle: 离线奖励\n  lbContent: 离线时间:00:00:", output);
-            Assert.Contains("获得灵气:", output);
+            var gain = System.Text.RegularExpressions.Regex.Match(output, "获得灵气:(\\d+)").Groups[1].Value;
+            Assert.Contains("lbCost: 金灵气:" + gain + "/10", RoleTests.Part(output, "clicked Xiuwei"));
         }
 
         [Fact]

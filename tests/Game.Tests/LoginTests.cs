@@ -155,10 +155,12 @@ namespace Game.Tests
             PlayerRun.Run(data, CreateRole(account));
             var first = PlayerRun.Start(data, Login(account).Concat(new[]
             {
-                "click EnterGame", "wait 6", "show", "click Confirm", "wait 1", "show",
+                "click EnterGame", "wait 6", "show", "wait 6", "click Confirm", "wait 1", "show",
             }).ToArray());
             Thread.Sleep(2500);
-            PlayerRun.Run(data, Login(account).Concat(new[] { "click EnterGame", "wait 2" }).ToArray());
+            // The kicked session pays no more 灵气: one cave tick of the new session gives 100.
+            var second = PlayerRun.Run(data, Login(account).Concat(new[] { "click EnterGame", "wait 12", "click Xiuwei", "wait 0.5", "show" }).ToArray());
+            Assert.Contains("lbCost: 金灵气:100/10", second);
             var output = first.Result;
             var alert = output.Substring(output.LastIndexOf("== UIAlert"));
             Assert.Contains("lbContent: 您的账号在异地登录，请确定是否本人操作", alert);

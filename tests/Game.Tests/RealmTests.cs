@@ -10,13 +10,14 @@ namespace Game.Tests
         [Fact]
         public void J17_BreakthroughNeedsTheSelectedRootsExpThenRaisesTheRealm()
         {
-            var output = RoleTests.Play("click Xiuwei", "wait 0.5", "click Upgrade", "wait 0.3", "click UIMainMenu/Wood/Toggle", "wait 0.3", "show",
-                "click UIMainMenu/Metal/Toggle", "click ToggleUseItem", "wait 10.5", "show", "click Upgrade", "wait 0.5", "show");
+            var output = RoleTests.Play("click Xiuwei", "wait 0.5", "click ToggleUseItem", "click Upgrade", "wait 0.3", "click UIMainMenu/Wood/Toggle", "wait 0.3", "show",
+                "click UIMainMenu/Metal/Toggle", "wait 10.5", "show", "click Upgrade", "wait 0.5", "show");
             var refused = RoleTests.Part(output, "clicked UIMainMenu/Wood/Toggle");
             Assert.Contains("lbContent: 灵气不足", refused);
             Assert.Contains("lbContent: 尚未拥有该灵根", refused);
             Assert.Contains("Toggle (off) [click]\n  lbName: 木灵根(成功率+10%)", refused);
-            var ready = RoleTests.Part(output, "clicked ToggleUseItem");
+            Assert.Contains("lbUpgradeRate: 突破成功率:55%", refused);
+            var ready = RoleTests.Part(output, "clicked UIMainMenu/Metal/Toggle");
             Assert.Contains("Toggle (on) [click]\n  lbName: 金灵根(成功率+10%)\n  lbCost: 金灵气:100/10", ready);
             Assert.Contains("ToggleUseItem (on) [click]\n  lbCostItem: 破境丹:5/1\n  lbUpgradeRate: 突破成功率:65%", ready);
             var done = LoginTests.After(output, "clicked Upgrade");

@@ -21,7 +21,8 @@ namespace Game.Tests
             var claimed = RoleTests.Part(output, "clicked Btn2");
             Assert.DoesNotContain("UIMailInfo", claimed);
             Assert.Contains("lbLingShi: 1.5K", claimed);
-            Assert.Contains("Icon1 <mail_read>\n    lbTitle: 欢迎来到修仙世界\n    Icon2 <attachment>\n  MailItem", claimed);
+            Assert.DoesNotContain("欢迎来到修仙世界", claimed);
+            Assert.Contains("lbTitle: 开服公告", claimed);
             var deleted = RoleTests.Part(output, "clicked Btn1");
             Assert.DoesNotContain("欢迎来到修仙世界", deleted);
             Assert.DoesNotContain("开服公告", deleted);
