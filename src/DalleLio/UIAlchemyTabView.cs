@@ -25,8 +25,8 @@ namespace DalleLio {
 
             var itemData = LocalPlayer.GetComponent<MakeModule>().Alchemies;
             if (TabButton != null) {
-                // Items are only added here, never removed, because the source is kept between
-                // shows.
+                // Items are only added here, never removed; the scroll view empties the source on
+                // hide.
                 var page = int.Parse(TabButton.ExtraData);
                 foreach (var pair in itemData) {
                     if (pair.Value.Cfg != null && pair.Value.Cfg.Page == page) {

@@ -17,8 +17,8 @@ namespace DalleLio
         public UIBagTabView()
             : base()
         {
-            // The data source is built once per view instance and reused across show and hide, so
-            // it keeps its rows between showings.
+            // The data source is built once per view instance and reused across show and hide; the
+            // scroll view empties it on hide, so each showing lists its own rows.
             mDataSource = new ScrollDataSource();
             mDataSource.InitScrollItem(typeof(UIBagItem), "BagItem", "UI/Common/BagItem");
         }

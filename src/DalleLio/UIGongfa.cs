@@ -24,8 +24,8 @@ namespace DalleLio
             base.OnShow();
 
             RoleModule roleModule = LocalPlayer.GetComponent<RoleModule>();            
-            // Created lazily on the first show and then kept, so rows added earlier stay across
-            // reshows. Skills are keyed by config id, so updates replace rows instead of adding
+            // Created lazily on the first show and then kept; the scroll view empties it on hide.
+            // Skills are keyed by config id, so updates replace rows instead of adding
             // copies.
             if (mDataSource == null)
             {

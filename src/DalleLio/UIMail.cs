@@ -21,8 +21,8 @@ namespace DalleLio {
         protected override void OnShow() {
             base.OnShow();
 
-            // The data source is built once and kept across hides, so rows from an earlier open
-            // remain until a Type 0 list response clears them.
+            // The data source is built once and kept across hides; the scroll view empties it on
+            // hide, so each open starts from the module's current list.
             if (mDataSource == null) {
                 mDataSource = new ScrollDataSource();
                 mDataSource.InitScrollItem(typeof(UIMailItem), "MailItem", "UI/Mail/MailItem");

@@ -111,8 +111,8 @@ namespace DalleLio
             var module = LocalPlayer.GetComponent<RoleModule>();
             // ExtraData must parse as an integer skill type or showing the tab throws.
             var type = int.Parse(TabButton.ExtraData);
-            // The data source is kept across hides so items are updated rather than recreated on
-            // each show.
+            // The data source is kept across hides; the scroll view empties it on hide, so each
+            // show lists this type's skills again.
             if (mDataSource == null)
             {
                 mDataSource = new ScrollDataSource();
