@@ -83,14 +83,15 @@ namespace DalleLio
         }
 
         /// <summary>
-        /// Changing the resource releases the old view first. The new one loads only when the node
-        /// is active; otherwise it loads on the next Show.
+        /// Changing the resource hides and releases the old view first. The new one loads only when
+        /// the node is active; otherwise it loads on the next Show.
         /// </summary>
         public void SetResource(string resName,string resBundle)
         {
             if(mResName != resName || mResBundle != resBundle)
             {
-                //
+                // A shown view is hidden first, so its player listeners come off.
+                if (Enabled) Hide();
                 ReleaseResource();
                 //
                 mResName = resName;

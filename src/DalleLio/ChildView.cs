@@ -66,10 +66,10 @@ namespace DalleLio {
             return View.GetVariableAs<T>(variableName);
         }
         public void SetResource(string assetName,string assetBundle) {
-            // Changing either name or bundle drops the current instance; it reloads only if a
-            // parent is already set.
+            // Changing either name or bundle hides and drops the current instance; it reloads
+            // only if a parent is already set.
             if(mAssetName != assetName || mAssetBundle != assetBundle) {
-                ReleaseResource();
+                Hide();
                 mAssetName = assetName;
                 mAssetBundle = assetBundle;
                 if(mParent) {

@@ -97,7 +97,7 @@ namespace DalleLio
                     }
                     else
                     {
-                        GNotice.Show("秘境尚未开启");
+                        GNotice.Show(now < ciyuan.CloseTime ? "秘境尚未开启" : "秘境已关闭");
                     }
                 }
                 else

@@ -6,13 +6,13 @@ namespace DalleLio
     public delegate void ResLoadedHandler(UnityEngine.Object res);
 
     /// <summary>
-    /// Values match Unity's mouse button indices, 0 left, 1 middle, 2 right.
+    /// Values match Unity's mouse button indices, 0 left, 1 right, 2 middle.
     /// </summary>
     internal enum eMouseButton : int
     {
         LButton = 0,
-        MButton,
-        RButton,
+        MButton = 2,
+        RButton = 1,
     }
 
     /// <summary>

@@ -207,8 +207,8 @@ namespace DalleLio
                 }
             }
 
-            // Only reached when the server list is empty, and then indexing [0] throws.
-            if (minServer == null)
+            // Only reached when the server list is empty; no server is selected then.
+            if (minServer == null && mUserData.Servers.Count > 0)
             {
                 minServer = mUserData.Servers[0];
             }
@@ -416,8 +416,8 @@ namespace DalleLio
             else
             {
                 // If the SDK is not ready yet, only the wish to log in is recorded, and the init
-                // callback starts it.
-                if (mSdkStatus == eSdkStatus.Ready)
+                // callback starts it. After an earlier login ended, a new one starts at once.
+                if (mSdkStatus == eSdkStatus.Ready || mSdkStatus == eSdkStatus.LoginFailed || mSdkStatus == eSdkStatus.LoginSucceed)
                 {
                     mSdkStatus = eSdkStatus.WaitLogin;
                     Main.Instance.Plugin.Login("");

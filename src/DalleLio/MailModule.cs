@@ -87,9 +87,9 @@ namespace DalleLio
                     // 读取-已读邮件 就不发送请求
                     return;
                 }
-                else if (type == 2 && mail.Status > 1)
+                else if (type == 2 && mail.Status == 3)
                 {
-                    // 领取-附件已领或无附件 就不发送请求
+                    // 领取-附件已领 就不发送请求
                     return;
                 }
 
@@ -131,9 +131,9 @@ namespace DalleLio
             {
                 foreach (var item in mMails)
                 {
-                    // Unread mail counts, and so does read mail that still holds an attachment
-                    // string.
-                    if (item.Value.Status == 0 || (item.Value.Status == 1 && !string.IsNullOrEmpty(item.Value.Attachments)))
+                    // Unread mail counts, and so does read mail whose attachment is unclaimed or that
+                    // still holds an attachment string.
+                    if (item.Value.Status == 0 || item.Value.Status == 2 || (item.Value.Status == 1 && !string.IsNullOrEmpty(item.Value.Attachments)))
                     {
                         remain++;
                     }

@@ -433,7 +433,7 @@ namespace DalleLio {
 
         /// <summary>
         /// Recounts forge and alchemy dots and also zeroes the strengthening and infusion arrays,
-        /// which stay zero until CheckCountReddot2 runs again.
+        /// which CheckCountReddot2 then counts again.
         /// </summary>
         protected override void CountReddot() {
             var showRedTip = 0;
@@ -445,6 +445,7 @@ namespace DalleLio {
             ClearTabReddots(LiandanTabRedots);
             ClearTabReddots(QianghuaTabRedots);
             ClearTabReddots(ZhulingTabRedots);
+            NeedCountReddot2 = true;
             foreach (var drawingPair in Forges) {
                 // Skips the key 0 level entry, which has no Cfg.
                 if (drawingPair.Value.Id > 0) {

@@ -112,6 +112,8 @@ namespace DalleLio
             }
             else if (status == eSocketStatus.Disconnected)
             {
+                // A login sent on the lost connection gets no reply.
+                mWaitLoginServer = false;
                 OnDisconnect();
             }
             else if (status == eSocketStatus.Connecting)

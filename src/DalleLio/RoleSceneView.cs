@@ -12,6 +12,7 @@ namespace DalleLio
         private Dictionary<int, RoleAniTransition> mAniTransitions = new Dictionary<int, RoleAniTransition>();
 
         private string mAwakeState;
+        private int mAwakeLayer;
         private Animator mAnimator;
         
         protected override void OnShow()
@@ -23,7 +24,7 @@ namespace DalleLio
                 // A request made before the model loaded is played now with no blend time.
                 if (!string.IsNullOrEmpty(mAwakeState))
                 {
-                    PlayAnimation(mAwakeState, 0, 0);
+                    PlayAnimation(mAwakeState, mAwakeLayer, 0);
                     mAwakeState = null;
                 }
             }
@@ -49,6 +50,7 @@ namespace DalleLio
             {
                 // Only the latest request is kept until the animator exists.
                 mAwakeState = stateName;
+                mAwakeLayer = layer;
             }
         }
 

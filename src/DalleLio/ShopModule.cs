@@ -114,6 +114,8 @@ namespace DalleLio
                         shopItem.Restore(item.Remain);
                     }
                 }
+                // Stock changes what counts toward the badge.
+                NeedCountReddot = true;
 
                 // The update is passed on to open shop views and buy windows so they can redraw.
                 Context.SendEvent(eEvent.S2CUpdateShopItems, rsp);

@@ -47,7 +47,7 @@ namespace DalleLio {
                 // Id.
                 if (response.Cfg == null) {
                     UpdateLevel(response);
-                } else {
+                } else if (TabButton != null && response.Cfg.Page == int.Parse(TabButton.ExtraData)) {
                     mDataSource.AddOrUpdateItem(response.Id.ToString(), response, true);
                 }
             }

@@ -36,12 +36,11 @@ namespace DalleLio
         };
 
         /// <summary>
-        /// Quality 0 maps to HexColor(0), which is black, while QualityHexColors gives white for
-        /// the same quality.
+        /// The same colours as QualityHexColors; quality 0 is white.
         /// </summary>
         public static readonly Color[] QualityColors = new Color[]
         {
-             HexColor(0),
+             HexColor(0xFFFFFF),
              HexColor(0x6FE7AA),
              HexColor(0x6FBBE7),
              HexColor(0xBB6FE7),

@@ -80,9 +80,10 @@ namespace DalleLio
                     mTimer.text = string.Format("{0}秒后自动进入下一关", Mathf.RoundToInt(mTime));
                 }
             } else {
-                // When the countdown ends, the window only closes; no next-stage request is sent
-                // from here.
+                // When the countdown ends, the window closes and asks for the next stage, as
+                // NextLevel does.
                 Close();
+                LocalPlayer.SendNetEvent(eEvent.C2SNextYaoShouLevel, new C2SNextYaoShouLevel());
             }
         }
     }

@@ -15,6 +15,7 @@ namespace DalleLio
         /// Role level the reward list was last built for; zero forces a rebuild on the next show.
         /// </summary>
         int mRoleLevel;
+        long mCurLevel;
         UITicketItem mTicket;
         UIScrollView mScrollView;
         ScrollDataSource mDataSource;
@@ -100,13 +101,14 @@ namespace DalleLio
             }
 
             var record = LocalPlayer.AddComponent<RoleModule>();
-            // Rewards depend only on role level, so the list is rebuilt just when the level
-            // changes and not on every info update.
-            if (record != null && mRoleLevel != record.Level)
+            // Rewards depend on role level and the current stage, so the list is rebuilt just when
+            // either changes and not on every info update.
+            if (record != null && (mRoleLevel != record.Level || mCurLevel != module.CurLevel))
             {
                 mDataSource.Clear();
 
                 mRoleLevel = record.Level;
+                mCurLevel = module.CurLevel;
                 // Drop groups are keyed by 1000 plus role level, e.g. level 25 reads entry 1025.
                 var dropGroup = DBManager.Instance.Tables.FindMap(1000 + mRoleLevel);
                 if(dropGroup != null)

@@ -117,6 +117,8 @@ namespace DalleLio
         protected void OnSelectEquipment(object args)
         {
             mSelectedItem = args as BaseItem;
+            // A newly selected item starts with no element chosen.
+            mSelectedType = eSoulRoot.None;
             UpdateItem(mSelectedItem);
         }
 
@@ -227,8 +229,7 @@ namespace DalleLio
                     {
                         type = equip.Data.ZhulingType;
                         // Copies the equipment's element into the selection, so a later Zhuling
-                        // click sends that element. It also carries over to the next item selected
-                        // that has no element.
+                        // click sends that element.
                         mSelectedType = type;
                     }
 

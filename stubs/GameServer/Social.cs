@@ -1,5 +1,6 @@
 // A game server's plain stand-in: mail, tasks, shop and ranking. Fixed rules: a new role gets a
-// welcome mail with an attachment and a notice mail; claiming an attachment marks its mail 3 (claimed),
+// welcome mail with an attachment and a notice mail; reading a mail marks it 1 (read), or 2 (attachment
+// unclaimed) when it has an attachment; claiming an attachment marks its mail 3 (claimed),
 // claiming all takes every unclaimed attachment and deleting all removes every read mail with nothing
 // left to claim. A task's progress is the
 // role's level (the tables' tasks are REACH_LEVEL ones); it can be claimed once the level reaches
@@ -126,8 +127,8 @@ namespace GameServer
             var bag = new List<BagItem>();
             foreach (var mail in mails)
             {
-                if (req.Type == 1 && mail.Status == 0) mail.Status = 1;
-                else if (req.Type == 2 && mail.Status < 2 && !string.IsNullOrEmpty(mail.Attachments))
+                if (req.Type == 1 && mail.Status == 0) mail.Status = string.IsNullOrEmpty(mail.Attachments) ? 1 : 2;
+                else if (req.Type == 2 && mail.Status != 3 && !string.IsNullOrEmpty(mail.Attachments))
                 {
                     mail.Status = 3;
                     foreach (var reward in mail.Attachments.Split(',')) bag.AddRange(Reward(reward));

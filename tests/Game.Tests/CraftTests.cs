@@ -58,7 +58,8 @@ namespace Game.Tests
         public void J24_InfuseNeedsAnOwnedElementAndItsExp()
         {
             var output = RoleTests.Play("click Lianqi", "wait 1", "click TabZhuling", "wait 1", "click UISelectZhulingType/Wood/Button", "wait 0.3", "show",
-                "click UISelectZhulingType/Metal/Button", "wait 0.3", "click Zhuling", "wait 0.5", "show", "wait 9", "click Zhuling", "wait 0.5", "show");
+                "click UISelectZhulingType/Metal/Button", "wait 0.3", "click Zhuling", "wait 0.5", "show", "wait 9", "click Zhuling", "wait 0.5", "show",
+                "click UIMainMenu/400301-4/DazaoBagItem", "wait 0.3", "show");
             var choose = RoleTests.Part(output, "clicked UISelectZhulingType/Wood/Button");
             Assert.Contains("== UISelectZhulingType\n  lbName: 金灵气\n  Button [click]", choose);
             Assert.Contains("lbName: 木灵气\n  lbTips: 未拥有该灵根", choose);
@@ -67,9 +68,13 @@ namespace Game.Tests
             Assert.Contains("lbContent: 灵气不足", poor);
             Assert.Contains("lbCost: 消耗金灵气:0/2\n  lbCurLevel: 等级:0", poor);
             Assert.Contains("lbElement: 金灵气", poor);
-            var done = LoginTests.After(output, "clicked Zhuling");
+            var done = LoginTests.After(output, "clicked Zhuling").Split("clicked UIMainMenu")[0];
             Assert.Contains("lbContent: 注灵成功", done);
             Assert.Contains("lbCost: 消耗金灵气:98/10\n  lbCurLevel: 等级:1\n  lbCurAttack: 金攻:5\n  lbCurDefense: 金防:5\n  lbNextLevel: 2\n  lbNextAttack: 15", done);
+            // The next piece has no element of its own: the picker opens and the weapon's element is not carried over.
+            var next = LoginTests.After(output, "clicked UIMainMenu/400301-4/DazaoBagItem");
+            Assert.Contains("== UISelectZhulingType", next);
+            Assert.Contains("lbName: 护腕\n  lbElement: 选择灵气", next);
         }
     }
 }

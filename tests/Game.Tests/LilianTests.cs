@@ -35,6 +35,15 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J36_TheForestResultGoesOnByItselfWhenItsCountdownEnds()
+        {
+            var output = RoleTests.Play("click ClickLilian", "wait 1", "click Start", "wait 11", "show");
+            var next = RoleTests.Part(output, "clicked Start");
+            Assert.DoesNotContain("UIYaoShouShenLinResult", next);
+            Assert.Contains("lbLevel: 第2关", next);
+        }
+
+        [Fact]
         public void J37_J39_HuanjingPicksAnOpenDifficultyFightsTheBossAndClaimsDouble()
         {
             var output = RoleTests.Play(TowerTests.ClimbTo(5).Concat(new[]

@@ -40,7 +40,8 @@ namespace Game.Tests
             var before = output.Substring(home, output.IndexOf("clicked ClickCave") - home);
             Assert.Contains("lblClickMail: 邮件\n    Dot: 2 <reddot>", before);
             Assert.Contains("lblClickCave: 洞府\n    Dot: 1 <reddot>", before);
-            Assert.Contains("lblLianqi: 炼器\n    Dot: 1 <reddot>", before);
+            Assert.Contains("lblLianqi: 炼器\n    Dot: 2 <reddot>", before);       // a drawing and the weapon's enhancement
+            Assert.Contains("lblClickWanbaolou: 万宝楼\n    Dot: 4 <reddot>", before); // a task and three shop items in stock
             var upgraded = RoleTests.Part(output, "clicked CloseWindow");
             Assert.DoesNotContain("lblClickCave: 洞府\n    Dot", upgraded);
             Assert.Contains("lblClickMail: 邮件\n    Dot: 2 <reddot>", upgraded);

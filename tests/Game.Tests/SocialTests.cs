@@ -32,8 +32,13 @@ namespace Game.Tests
         public void J30_AttachmentCellsShowAfterUnusedAssetsWereUnloaded()
         {
             var output = RoleTests.Play("wait 10", "click ClickMail", "wait 1", "click UIMail/notice/MailItem", "wait 0.5", "click CloseWindow", "wait 0.5",
-                "click UIMail/welcome/MailItem", "wait 0.5", "show");
+                "click UIMail/welcome/MailItem", "wait 0.5", "show", "click CloseWindow", "wait 0.5", "show", "click UIMail/welcome/MailItem", "wait 0.5", "click Btn2", "wait 0.5", "show");
             Assert.Contains("icon <icon_300001>\n    lbNum: 10", RoleTests.Part(output, "clicked UIMail/welcome/MailItem"));
+            // Read, the welcome mail's attachment is still unclaimed (status 2): it keeps its dot and can be claimed.
+            Assert.Contains("lblClickMail: 邮件\n    Dot: 1 <reddot>", LoginTests.After(output, "clicked CloseWindow").Split("clicked UIMail")[0]);
+            var claimed = LoginTests.After(output, "clicked Btn2");
+            Assert.Contains("lbLingShi: 1.5K", claimed);
+            Assert.DoesNotContain("欢迎来到修仙世界", claimed);
         }
 
         [Fact]
