@@ -74,7 +74,8 @@ namespace DalleLio {
             GContext.I.RemoveTick(OnLoading);
         }
         private void OnLoading(float deltaTime) {
-            if(mBundle.Loaded) {
+            // A bundle in error ends the load too; the waiting references get no asset.
+            if(mBundle.Loaded || mBundle.IsError) {
                 OnLoadComplete();
             }
             else {

@@ -65,8 +65,8 @@ namespace DalleLio {
 			Path = Application.persistentDataPath + "/" + platform;
 			if (Application.platform == RuntimePlatform.Android)
 			{
-				// Android reads through a jar URL here.
-				Path = "jar:file://" + Path;
+				// The persistent data folder is a plain folder, read through a file URL.
+				Path = "file://" + Path;
 			}
 			// The manifest bundle shares the platform folder's name.
 			UnityWebRequest request = UnityWebRequestAssetBundle.GetAssetBundle(Path + "/" +platform);
@@ -77,6 +77,10 @@ namespace DalleLio {
 				mManifest = bundle.LoadAsset<AssetBundleManifest>("AssetBundleManifest");
 				// Unload(false) drops the bundle but keeps the loaded manifest asset.
 				bundle.Unload(false);
+			}
+			else
+			{
+				GDebug.LogError("manifest load failed: " + request.error);
 			}
 			request.Dispose();
 		}
@@ -305,7 +309,9 @@ namespace DalleLio {
                         yield return new WaitForSeconds(1.0f);
                     }
                 }
-                if (mStatus == eLoadStatus.RtryLoad) {
+                // The last failed attempt was put back to Loading, so anything short of Complete is
+                // an error.
+                if (mStatus != eLoadStatus.Complete) {
                     UpdateLoadStatus(eLoadStatus.Error);
                 }
             }

@@ -49,21 +49,23 @@ namespace DalleLio {
 		{
             Status = eResourceStatus.Loaded;
             Reference = res;
-            if(mLoadedHandler != null) {
-                // Scene results are passed even when null; other types call back only with a
-                // non-null asset.
-                if(Type == eResourceType.Scene) {
+            // Scene results are passed even when null; other types call back only with a
+            // non-null asset.
+            if(Type == eResourceType.Scene) {
+                if(mLoadedHandler != null) {
                     mLoadedHandler(res);
                 }
-                else {
-                    if(res) {
-                        if(mLoader.Type == eResourceType.Prefab) {
-                            // Each prefab reference gets its own copy, kept across scene loads;
-                            // the loader keeps the shared source asset.
-                            Reference = Object.Instantiate(res);
-                            Reference.name = res.name;
-                            Object.DontDestroyOnLoad(Reference);
-                        }
+            }
+            else {
+                if(res) {
+                    if(mLoader.Type == eResourceType.Prefab) {
+                        // Each prefab reference gets its own copy, with or without a callback,
+                        // kept across scene loads; the loader keeps the shared source asset.
+                        Reference = Object.Instantiate(res);
+                        Reference.name = res.name;
+                        Object.DontDestroyOnLoad(Reference);
+                    }
+                    if(mLoadedHandler != null) {
                         mLoadedHandler(Reference);
                     }
                 }
