@@ -19,7 +19,8 @@ namespace Game.Tests
         const string Table = @"{""Languages"":[{""Id"":1,""Chs"":""炼气""}],
             ""Skills"":[{""Id"":11,""Type"":1,""Element"":2,""UpgradeCost"":""{\""F\"":2,\""C\"":[100.0]}"",""CombatPowerGrowFormula"":""{\""F\"":1,\""C\"":[0.0]}"",
                 ""GrowFormula"":[""{\""F\"":3,\""C\"":[10.0]}"",""{\""F\"":1,\""C\"":[7.0]}"",""{\""F\"":5,\""C\"":[2.0,1.0]}""]},
-                {""Id"":12,""Type"":2,""Element"":0,""UpgradeCost"":""{\""F\"":1,\""C\"":[1.0]}"",""CombatPowerGrowFormula"":""{\""F\"":1,\""C\"":[0.0]}"",""GrowFormula"":[""{\""F\"":1,\""C\"":[9.0]}""]}]}";
+                {""Id"":12,""Type"":2,""Element"":0,""UpgradeCost"":""{\""F\"":1,\""C\"":[1.0]}"",""CombatPowerGrowFormula"":""{\""F\"":1,\""C\"":[0.0]}"",""GrowFormula"":[""{\""F\"":1,\""C\"":[9.0]}""]}],
+            ""Equipments"":[{""Id"":400101,""Type"":1,""Quality"":1,""Rank"":9,""ForgeAttribute"":8.0,""DropAttribute"":5.0,""MaxLevelQH"":3,""MaxLevelZL"":3}]}";
 
         static void Init()
         {
@@ -44,6 +45,19 @@ namespace Game.Tests
             Assert.Equal("Scene/Scene-1001", scene.AssetPath);
             Assert.Equal(eSceneMainUI.Home, scene.GetVariable<eSceneMainUI>("MainUI"));
             Assert.Null(DBManager.Instance.Scenes.PopRuntime<BaseScene>("2"));
+        }
+
+        [Fact]
+        public void EquipmentRestoredFromItsJsonKeepsWhatGenerationGaveIt()
+        {
+            Init();
+            var dropped = new Equipment();
+            dropped.Generate(400101, eObtainWay.Drop);     // rank 109 has no row: no random attributes
+            var restored = new Equipment();
+            restored.Restore(400101, dropped.ToJson(), eObtainWay.Drop);
+            Assert.Equal(5, dropped.Data.BaseAttribute.Value);
+            Assert.Equal(5, restored.Data.BaseAttribute.Value);
+            Assert.Null(restored.Data.RandomAttributes);
         }
 
         [Fact]

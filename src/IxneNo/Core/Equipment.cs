@@ -81,7 +81,7 @@ namespace IxneNo.Core
         }
 
         public long BaseScore { get; private set; }
-        public long LastCountBaseScore { get; private set; }
+        public long LastCountBaseScore { get; private set; } = -1;
         public bool IsMaxQianghuaLevel { get { return Data.Level >= Cfg.MaxLevelQH; } }
         public bool IsMaxZhulingLevel { get { return Data.ZhulingLevel >= Cfg.MaxLevelZL; } }
 
@@ -301,7 +301,8 @@ namespace IxneNo.Core
             if (null != Cfg)
             {
                 Data = new JsonEquipment();
-                Data.BaseAttribute = AttrItem.Create(eAttrType.Base, POSITION_ATTR[Cfg.Type - 1], Cfg.ForgeAttribute);
+                // Made items take the forge value, all other ways the drop value, as Restore does.
+                Data.BaseAttribute = AttrItem.Create(eAttrType.Base, POSITION_ATTR[Cfg.Type - 1], obtainWay == eObtainWay.Make ? Cfg.ForgeAttribute : Cfg.DropAttribute);
                 // Rank table key packs quality and rank, e.g. quality 3, rank 5 gives 305.
                 var rank = Singleton<DBManager>.Instance.Tables.FindEquipmentRank(Cfg.Quality * 100 + Cfg.Rank);
                 if (null != rank)
@@ -344,13 +345,17 @@ namespace IxneNo.Core
             if (null != Data)
             {
                 var rank = Singleton<DBManager>.Instance.Tables.FindEquipmentRank(Cfg.Quality * 100 + Cfg.Rank);
-                var attrValues = obtainWay == eObtainWay.Drop ? rank.DropAttributes : rank.ForgeAttributes;
+                // With no rank entry, generation left the random attributes out, so none are restored.
+                var attrValues = null == rank ? null : obtainWay == eObtainWay.Drop ? rank.DropAttributes : rank.ForgeAttributes;
                 // Made items take the forge value, all other ways the drop value, while the random
                 // table above treats only Drop as drop.
                 Data.BaseAttribute.Value = obtainWay == eObtainWay.Make ? Cfg.ForgeAttribute : Cfg.DropAttribute;
-                foreach (var attr in Data.RandomAttributes)
+                if (null != attrValues && null != Data.RandomAttributes)
                 {
-                    attr.Value = attrValues[(int)attr.Name];
+                    foreach (var attr in Data.RandomAttributes)
+                    {
+                        attr.Value = attrValues[(int)attr.Name];
+                    }
                 }
             }
         }
