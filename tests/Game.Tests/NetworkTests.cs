@@ -70,6 +70,66 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ARequestObjectCallsBackOnceForEachRequestRefusedOrAnswered()
+        {
+            var served = new TcpListener(IPAddress.Loopback, 0);
+            var closed = new TcpListener(IPAddress.Loopback, 0);
+            served.Start();
+            closed.Start();
+            int servedPort = ((IPEndPoint)served.LocalEndpoint).Port, closedPort = ((IPEndPoint)closed.LocalEndpoint).Port;
+            closed.Stop();
+            try
+            {
+                var request = BaseContext.Create<NetRequest>();
+                int calls = 0;
+                void Ask(int port, int expected)
+                {
+                    request.Request("127.0.0.1:" + port, eEvent.C2SLoginAccount, new C2SLoginAccount { Account = "a" }, () => calls++);
+                    for (int i = 0; i < 300 && calls < expected; i++)
+                    {
+                        if (served.Pending())
+                        {
+                            var reply = PBClass.ToNetMessage(eEvent.S2CLoginAccount, new S2CLoginAccount { Code = 3 });
+                            served.AcceptSocket().Send(reply.Data, 0, reply.Size, SocketFlags.None);
+                        }
+                        request.Update(0.02f);
+                        Thread.Sleep(10);
+                    }
+                    Assert.Equal(expected, calls);
+                }
+                Ask(closedPort, 1);   // refused before the message went out
+                Assert.Null(request.Response);
+                Ask(servedPort, 2);
+                Assert.Equal(3, Assert.IsType<S2CLoginAccount>(request.Response).Code);
+                Ask(closedPort, 3);   // the earlier reply does not answer this one
+                Assert.Null(request.Response);
+            }
+            finally { served.Stop(); }
+        }
+
+        [Fact]
+        public void ADisconnectWhileConnectingDropsTheLateConnection()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            try
+            {
+                var handler = new Handler();
+                var net = new BaseNetwork();
+                net.Init(handler);
+                net.Connect("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
+                net.Disconnect();
+                var peer = listener.AcceptSocket();
+                peer.ReceiveTimeout = 2000;
+                Assert.Equal(0, peer.Receive(new byte[1]));   // the client closed its side
+                Assert.False(net.Connected);
+                Assert.Equal(eSocketStatus.Disconnected, handler.Status);
+                peer.Close();
+            }
+            finally { listener.Stop(); }
+        }
+
+        [Fact]
         public void UnknownCodeDisconnects()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);

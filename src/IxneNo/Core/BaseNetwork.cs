@@ -25,6 +25,9 @@ namespace IxneNo.Core
 
         protected Socket mSocket;
 
+        // The socket of the connect in progress; a disconnect or a newer connect clears it.
+        private Socket mConnecting;
+
         public void Init(INetMessageHandler handler = null)
         {
             Status = eSocketStatus.None;
@@ -69,22 +72,24 @@ namespace IxneNo.Core
             // 先记录当前mSocket，再置空，防止Shutdown或Close时再次调用回调
             Socket socket = mSocket;
             mSocket = null;
+            mConnecting = null;
             mReceiveState = null;
 
             if (socket != null)
             {
                 // 网络断开时Connected仍为true，但Send或Receive会报错
-                if (socket.Connected)
+                try
                 {
-                    try
+                    // A socket that lost its connection is closed too, only not shut down.
+                    if (socket.Connected)
                     {
                         socket.Shutdown(SocketShutdown.Both);
-                        socket.Close();
                     }
-                    catch (Exception e)
-                    {
-                        LogError(e.StackTrace);
-                    }
+                    socket.Close();
+                }
+                catch (Exception e)
+                {
+                    LogError(e.StackTrace);
                 }
             }
         }
@@ -108,23 +113,32 @@ namespace IxneNo.Core
             {
                 Socket socket = ar.AsyncState as Socket;
                 socket.EndConnect(ar);
+                // Disconnected or recycled while connecting: the late connection is dropped.
+                if (socket != mConnecting)
+                {
+                    socket.Close();
+                    return;
+                }
                 OnConnect(socket);
             }
             catch (SocketException e)
             {
                 LogError(e.StackTrace);
+                (ar.AsyncState as Socket).Close();
                 UpdateSocketStatus(eSocketStatus.Disconnected);
             }
         }
 
         private void ConnectAsync()
         {
-            mSocket = null;
+            // A socket still open from an earlier connect is closed first.
+            CloseSocket();
             UpdateSocketStatus(eSocketStatus.Connecting);
 
             try
             {
                 Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+                mConnecting = socket;
                 socket.BeginConnect(Host, Port, new System.AsyncCallback(ConnectCallback), socket);
             }
             catch (SocketException e)

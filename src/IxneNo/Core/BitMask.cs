@@ -41,7 +41,8 @@ namespace IxneNo.Core
 
         public bool Contains(int states)
         {
-            return (States & states) > 0;
+            // Not "> 0": bit 31 makes the masked value negative.
+            return (States & states) != 0;
         }
     }
 }

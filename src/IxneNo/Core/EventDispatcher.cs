@@ -32,6 +32,8 @@ namespace IxneNo.Core
             public eEvent Name { get; private set; }
             public int Id { get; private set; }
             private FastArray<EventHandler> mHandlers = new FastArray<EventHandler>(1);
+            // Dispatch depth; slots are not compacted while a dispatch walks them.
+            private int mDispatching;
             public EventListener(eEvent name)
             {
                 Id = (int)name;
@@ -53,9 +55,10 @@ namespace IxneNo.Core
             }
             public void RemoveHandler(EventHandler handler)
             {
-                if (mHandlers.Remove(handler))
+                if (mHandlers.Remove(handler) && mDispatching == 0)
                 {
-                    // Removal may leave null slots, which are compacted here.
+                    // Removal may leave null slots, which are compacted here, or after the
+                    // dispatch that is running.
                     mHandlers.RemoveNullItems();
                 }
             }
@@ -68,6 +71,7 @@ namespace IxneNo.Core
                 if (length > 0)
                 {
                     EventHandler handler;
+                    mDispatching++;
                     for (int i = 0; i < length; i++)
                     {
                         handler = handlers[i];
@@ -76,8 +80,8 @@ namespace IxneNo.Core
                             handler.Invoke(args);
                         }
                     }
-                    // Compacts slots emptied by handlers that removed themselves during dispatch.
-                    handlers.RemoveNullItems();
+                    // Compacts slots emptied by handlers removed during dispatch.
+                    if (--mDispatching == 0) handlers.RemoveNullItems();
                 }
             }
             public void Clear()

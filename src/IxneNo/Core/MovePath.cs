@@ -93,9 +93,8 @@ namespace IxneNo.Core
         {
             if (mCorners == null || mCorners.Length < Length + 1)
             {
-                // Growing makes a new array without copying, so existing points are lost unless
-                // Length is 0, as after Clear.
-                mCorners = new Vector3[Length + 5];
+                // Growing copies the existing points into the larger array.
+                System.Array.Resize(ref mCorners, Length + 5);
             }
             // Set works here because array items are changed in place, not copied.
             mCorners[Length].Set(x, y, z);

@@ -54,13 +54,15 @@ namespace IxneNo.Core
         public void Combine(NetMessage msg)
         {
             // The current Size is captured before resizing, because SetSize overwrites it. If the
-            // combined size falls out of range, Size becomes 0 and the copy loop can then write
-            // past the buffer.
+            // combined size falls out of range, Size becomes 0 and nothing is copied.
             int offset = Size;
             SetSize(offset + msg.Size);
-            for (int i = 0; i < msg.Size; i++)
+            if (Size > 0)
             {
-                Data[offset + i] = msg.Data[i];
+                for (int i = 0; i < msg.Size; i++)
+                {
+                    Data[offset + i] = msg.Data[i];
+                }
             }
         }
 

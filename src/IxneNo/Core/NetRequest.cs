@@ -44,6 +44,8 @@ namespace IxneNo.Core
                 Host = host;
                 Code = code;
                 Data = data;
+                // The last request's reply is not this one's.
+                Response = null;
                 Callback = callback;
                 mNetwork.Connect(host);
             }
@@ -92,6 +94,8 @@ namespace IxneNo.Core
 
         protected void OnDisconnect()
         {
+            // A message that was never sent is dropped, so the next Request goes out.
+            Data = null;
             if (Response == null && Callback != null)
             {
                 Callback();

@@ -266,10 +266,11 @@ namespace IxneNo.Core
         /// </summary>
         public void SearchObjects(Vector3 vMin, Vector3 vMax, Action<OctreeObject> selector)
         {
-            // Only nodes that fully hold the search box are visited, so objects in parent nodes of
-            // a box that spans a border are still reported, but those in a smaller node that only
-            // overlaps it are not.
-            if (Contains(vMin) && Contains(vMax))
+            // Every node whose bounds overlap the search box is visited, including nodes the box
+            // only partly covers or sticks out of.
+            if (vMin.x <= mBoundsMax.x && vMax.x >= mBoundsMin.x &&
+                vMin.y <= mBoundsMax.y && vMax.y >= mBoundsMin.y &&
+                vMin.z <= mBoundsMax.z && vMax.z >= mBoundsMin.z)
             {
                 if (mObjects.Count > 0)
                 {

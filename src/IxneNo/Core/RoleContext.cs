@@ -131,8 +131,8 @@ namespace IxneNo.Core
         }
 
         /// <summary>
-        /// The spawner is recycled together with the role, and the PK target is cleared, so a
-        /// pooled role carries nothing into its next use.
+        /// The spawner is recycled together with the role, and the PK and locked targets are
+        /// cleared, so a pooled role carries nothing into its next use.
         /// </summary>
         protected override void OnRecycle()
         {
@@ -145,6 +145,7 @@ namespace IxneNo.Core
             Killer = null;
             PlayerName = null;
             PkTarget.Reset(null);
+            LockedTarget.Reset(null);
         }
 
         /// <summary>

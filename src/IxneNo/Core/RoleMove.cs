@@ -160,7 +160,8 @@ namespace IxneNo.Core
                 }
                 else
                 {
-                    role.SetRotation(Quaternion.Lerp(rotation, angle, rotateStep));
+                    // The blend factor is the share of the remaining angle this frame may turn.
+                    role.SetRotation(Quaternion.Lerp(rotation, angle, rotateStep / Quaternion.Angle(rotation, angle)));
                     // Arrival also waits for the turn to finish, so the role stops only once it is
                     // both on the last corner and facing it.
                     isArrived = false;

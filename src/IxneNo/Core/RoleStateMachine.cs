@@ -98,6 +98,8 @@ namespace IxneNo.Core
 
         protected void OnRelive(object args)
         {
+            // A revived role is no longer dead, so the machine does not go straight back.
+            SetParameter(eParameters.SM_Dead, false);
             if (Rsm != null)
             {
                 Rsm.ForceToState("idle", 0);

@@ -134,6 +134,12 @@ namespace IxneNo.Core
                     mAttributes[i] = JsonMapper.ToObject<GrowFormula>(Cfg.GrowFormula[i]);
                 }
             }
+            else
+            {
+                // Nothing is kept from a skill this instance held before.
+                Attributes = null;
+                mAttributes = null;
+            }
             SetLevel(level);
         }
 
@@ -177,10 +183,10 @@ namespace IxneNo.Core
             if (Level > 0 && Level < Cfg.MaxLevel)
             {
                 Exp += exp;
-                // At most one level is gained per call, and the comparison is strict, so an exact
-                // match does not level up. Example: cost 100 with Exp reaching 250 gives one level
-                // and leaves 150 carried over.
-                if (Exp > UpgradeCost)
+                // At most one level is gained per call, and an exact match levels up, as CanUpdate
+                // allows. Example: cost 100 with Exp reaching 250 gives one level and leaves 150
+                // carried over.
+                if (Exp >= UpgradeCost)
                 {
                     Exp -= UpgradeCost;
                     SetLevel(Level + 1);
