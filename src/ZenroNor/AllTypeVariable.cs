@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace ZenroNor
 {
@@ -78,26 +79,25 @@ public class  Vector2Variable : Variable<UnityEngine.Vector2>
 {
 	protected override void  OnDeserialize() 
     {
-        var json        = LitJson.JsonMapper.ToObject(mVariable.Value);
-        // The JSON numbers must parse as doubles; an integer literal such as 1 fails the cast and
-        // leaves the vector unchanged.
-        mValue.Set((float)((double)json["x"]),(float)((double)json["y"]));
+        // Read as doubles, so an integer literal such as 1 is taken too.
+        var json        = LitJson.JsonMapper.ToObject<Dictionary<string, double>>(mVariable.Value);
+        mValue.Set((float)json["x"],(float)json["y"]);
     }
 }
 public class  Vector3Variable : Variable<UnityEngine.Vector3>
 {
 	protected override void  OnDeserialize() 
     {
-        var json        = LitJson.JsonMapper.ToObject(mVariable.Value);
-        mValue.Set((float)((double)json["x"]),(float)((double)json["y"]),(float)((double)json["z"]));
+        var json        = LitJson.JsonMapper.ToObject<Dictionary<string, double>>(mVariable.Value);
+        mValue.Set((float)json["x"],(float)json["y"],(float)json["z"]);
     }
 }
 public class  Vector4Variable : Variable<UnityEngine.Vector4>
 {
 	protected override void  OnDeserialize() 
     {
-        var json        = LitJson.JsonMapper.ToObject(mVariable.Value);
-        mValue.Set((float)((double)json["x"]),(float)((double)json["y"]),(float)((double)json["z"]),(float)((double)json["w"]));
+        var json        = LitJson.JsonMapper.ToObject<Dictionary<string, double>>(mVariable.Value);
+        mValue.Set((float)json["x"],(float)json["y"],(float)json["z"],(float)json["w"]);
     }
 }
 public class  EnumVariable : Variable<object>

@@ -39,8 +39,8 @@ namespace ZenroNor
             // longest cooldown first.
             Skills.Sort((a, b) => //psv攻击技能排在最后
             {
-                if (a.Usage == eSkillUsage.Passive) return 1;
-                return a.CoolDownTime > b.CoolDownTime ? -1 : 1;
+                if ((a.Usage == eSkillUsage.Passive) != (b.Usage == eSkillUsage.Passive)) return a.Usage == eSkillUsage.Passive ? 1 : -1;
+                return b.CoolDownTime.CompareTo(a.CoolDownTime);
             });
             // Parameters is filled from the shared parameter database, so GetParameter can find
             // entries by ConfigId.

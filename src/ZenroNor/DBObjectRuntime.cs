@@ -90,7 +90,7 @@ namespace ZenroNor
             // leaves Gid unchanged.
             if (mData == data && data != null)
             {
-                Gid = (++GID).ToString();
+                Gid = System.Threading.Interlocked.Increment(ref GID).ToString();
             }
         }
         /// <summary>

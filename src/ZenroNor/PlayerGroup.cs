@@ -26,10 +26,18 @@ namespace ZenroNor
 
         protected void OnPlayerEnterScene(object player)
         {
-            // Null entries are removed first so the count, used as the new index, reflects only
-            // live spawners.
+            // Null entries are removed first; the new index is the lowest one no live spawner
+            // holds, so a freed spawn point is taken again.
             mSpawners.RemoveNullItems();
-            var index = mSpawners.Count;
+            var index = 0;
+            for (int i = 0; i < mSpawners.Count; i++)
+            {
+                if (mSpawners[i].Index == index)
+                {
+                    index++;
+                    i = -1;
+                }
+            }
             PlayerSpawner spawner = CreateSpawner(index);
             if (spawner != null)
             {

@@ -66,7 +66,7 @@ namespace ZenroNor
     /// </summary>
     public class CombatScene : BaseScene
     {
-        public override string SceneName { get => "洞府"; }
+        public override string SceneName { get => "助战"; }
     }
     /// <summary>
     /// 时空塔

@@ -40,9 +40,9 @@ namespace ZenroNor
                     float right = Vector3.Dot(offset, Right);
                     float forward = Vector3.Dot(offset, Forward);
                     // This projects onto the local horizontal plane, so height does not affect the
-                    // angle.
+                    // angle, which is then measured from the local forward axis.
                     offset.Set(right, 0, forward);
-                    return Vector3.Angle(Forward, offset) < Radian * 0.5f;
+                    return Vector3.Angle(Vector3.forward, offset) < Radian * 0.5f;
                 }
             }
             return false;

@@ -9,9 +9,9 @@ namespace ZenroNor
         {
             // Angles run from -Range/2 to +Range/2. Above 350 degrees the step is Range/Count so
             // the last shot does not overlap the first. Example: Range 360, Count 4 gives 90
-            // degree steps; Range 90, Count 3 gives -45, 0, 45.
-            float radian0 = -Range * 0.5f;
-            float delta = Range / (Range > 350 ? Count : Count - 1);
+            // degree steps; Range 90, Count 3 gives -45, 0, 45. Count 1 shoots straight ahead.
+            float radian0 = Count > 1 ? -Range * 0.5f : 0f;
+            float delta = Count > 1 ? Range / (Range > 350 ? Count : Count - 1) : 0f;
             Vector3 forward = (targetPosition - startPosition).normalized;
             // Rotation axis is perpendicular to forward within the vertical plane, so the fan
             // spreads sideways when forward is horizontal.

@@ -45,7 +45,8 @@ namespace ZenroNor
             // Defaults to 2, which CheckRelation reads as the same-camp value.
             mRelationLimit.Reset(GetVariable<int>("RelationLimit", 2));
 
-            FillFastDBArray<SkillTrigger>("Triggers", mTriggers);
+            // The loop below fills the triggers once, each with this skill as its source.
+            mTriggers.Clear();
 
             var triggers = GetVariable<FastArray<DBObject>>("Triggers");
             if(triggers != null)

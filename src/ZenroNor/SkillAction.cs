@@ -34,11 +34,16 @@ namespace ZenroNor
         public void Update(float deltaTime) 
         {
             // The timer stops advancing once it reaches Duration, so OnUpdate never runs after
-            // that; a Duration of 0 completes at once.
+            // that, and OnComplete runs on the update that reaches it; a Duration of 0 completes
+            // at once.
             if(Timer < Duration)
             {
                 Timer += deltaTime;
                 OnUpdate();
+                if(Timer >= Duration)
+                {
+                    OnComplete();
+                }
             }
         }
         public bool CheckComplete() { return Timer >= Duration; }

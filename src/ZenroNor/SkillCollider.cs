@@ -73,8 +73,8 @@ namespace ZenroNor
             WaitChecked = false;
 
             Position = StartPosition;
-            // Initial facing only; subclasses usually overwrite it in OnStart.
-            Rotation = Quaternion.FromToRotation(StartPosition, TargetPosition);
+            // Initial facing, from start toward target; subclasses usually overwrite it in OnStart.
+            Rotation = Quaternion.FromToRotation(Vector3.forward, TargetPosition - StartPosition);
 
             OnStart(); 
         }

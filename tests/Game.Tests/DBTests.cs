@@ -27,7 +27,9 @@ namespace Game.Tests
             var asset = Obj(0, "Asset", "", Var("Path", "ZenroNor.StringVariable", "\\Scene/Scene-1001"));
             var scene = Obj(1, "1", "ZenroNor.HomeScene",
                 Var("Asset", "ZenroNor.DBVariable", asset),
-                Var("MainUI", "ZenroNor.EnumVariable`1[[ZenroNor.eSceneMainUI, Assembly-CSharp]]", "Home"));
+                Var("MainUI", "ZenroNor.EnumVariable`1[[ZenroNor.eSceneMainUI, Assembly-CSharp]]", "Home"),
+                Var("Pivot", "ZenroNor.Vector3Variable", "{\"x\": 1, \"y\": 0, \"z\": 2.5}"),
+                Var("Size", "ZenroNor.Vector2Variable", "{\"x\": 0, \"y\": 3}"));
             var root = Obj(0, "UnityDB", "", Array("Parameters"), Array("Conditions"), Array("BehaviorDB"),
                 Array("StateMachineDB"), Array("RoleDB"), Array("SkillDB"), Array("SceneDB", scene), Array("EffectDB"));
             DBManager.Instance.Init(root, Table);
@@ -44,6 +46,8 @@ namespace Game.Tests
             Assert.Equal(1, scene.ConfigId);
             Assert.Equal("Scene/Scene-1001", scene.AssetPath);
             Assert.Equal(eSceneMainUI.Home, scene.GetVariable<eSceneMainUI>("MainUI"));
+            Assert.Equal(new UnityEngine.Vector3(1, 0, 2.5f), scene.GetVariable<UnityEngine.Vector3>("Pivot"));   // whole numbers too
+            Assert.Equal(new UnityEngine.Vector2(0, 3), scene.GetVariable<UnityEngine.Vector2>("Size"));
             Assert.Null(DBManager.Instance.Scenes.PopRuntime<BaseScene>("2"));
         }
 

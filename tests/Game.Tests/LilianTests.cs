@@ -81,7 +81,7 @@ namespace Game.Tests
             Assert.Contains("lbName: 1级秘境\n  lbRemain: 可进入人数0/10\n  lbTips_2: 炼气期,筑基期可进入\n  lbTips: 剩余停留时间:", list);
             Assert.Contains("lbName: 3级秘境", list);
             var refused = RoleTests.Part(output, "clicked UILilian/1002/CiyuanItem/Start");
-            Assert.Contains("lbContent: 秘境尚未开启", refused);
+            Assert.Contains("lbContent: 秘境已关闭", refused);   // its stay ended earlier today
             Assert.Contains("lbContent: 当前境界无法进入该秘境", refused);
             var dead = RoleTests.Part(output, "clicked UILilian/1001/CiyuanItem/Start");
             Assert.Contains("== UICiyuanCombat", dead);
