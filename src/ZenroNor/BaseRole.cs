@@ -39,8 +39,9 @@ namespace ZenroNor
             // longest cooldown first.
             Skills.Sort((a, b) => //psv攻击技能排在最后
             {
-                if ((a.Usage == eSkillUsage.Passive) != (b.Usage == eSkillUsage.Passive)) return a.Usage == eSkillUsage.Passive ? 1 : -1;
-                return b.CoolDownTime.CompareTo(a.CoolDownTime);
+                // false sorts before true, so passive skills go last.
+                int passive = (a.Usage == eSkillUsage.Passive).CompareTo(b.Usage == eSkillUsage.Passive);
+                return passive != 0 ? passive : b.CoolDownTime.CompareTo(a.CoolDownTime);
             });
             // Parameters is filled from the shared parameter database, so GetParameter can find
             // entries by ConfigId.

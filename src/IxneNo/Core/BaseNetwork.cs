@@ -109,9 +109,9 @@ namespace IxneNo.Core
 
         private void ConnectCallback(System.IAsyncResult ar)
         {
+            Socket socket = ar.AsyncState as Socket;
             try
             {
-                Socket socket = ar.AsyncState as Socket;
                 socket.EndConnect(ar);
                 // Disconnected or recycled while connecting: the late connection is dropped.
                 if (socket != mConnecting)
@@ -124,7 +124,7 @@ namespace IxneNo.Core
             catch (SocketException e)
             {
                 LogError(e.StackTrace);
-                (ar.AsyncState as Socket).Close();
+                socket.Close();
                 UpdateSocketStatus(eSocketStatus.Disconnected);
             }
         }

@@ -154,14 +154,15 @@ namespace IxneNo.Core
                 // With 360 degrees per second and deltaTime 0.02, the role may turn 7.2 degrees
                 // this frame.
                 float rotateStep = mRotateSpeed * deltaTime;
-                if (Quaternion.Angle(rotation, angle) < rotateStep)
+                float remainingAngle = Quaternion.Angle(rotation, angle);
+                if (remainingAngle < rotateStep)
                 {
                     role.SetRotation(angle);
                 }
                 else
                 {
                     // The blend factor is the share of the remaining angle this frame may turn.
-                    role.SetRotation(Quaternion.Lerp(rotation, angle, rotateStep / Quaternion.Angle(rotation, angle)));
+                    role.SetRotation(Quaternion.Lerp(rotation, angle, rotateStep / remainingAngle));
                     // Arrival also waits for the turn to finish, so the role stops only once it is
                     // both on the last corner and facing it.
                     isArrived = false;
