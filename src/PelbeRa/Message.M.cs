@@ -35,7 +35,7 @@ namespace PelbeRa
 		/// 收件角色
 		/// </summary>
 		[ProtoMember(1)]
-		public string Reciever;
+		public string Receiver;
 
 		/// <summary>
 		/// 标题

@@ -67,17 +67,17 @@ namespace PelbeRa
 			ms.Dispose();
 			// BitConverter uses the machine's byte order, so both sides must run with the same
 			// endianness for the length and code to decode correctly.
-			var l1 = BitConverter.GetBytes(length);
-			var b1 = BitConverter.GetBytes(netMessage.Code);
+			var lengthBytes = BitConverter.GetBytes(length);
+			var codeBytes = BitConverter.GetBytes(netMessage.Code);
 			// Bytes 0 to 3 hold the int length.
-			netMessage.Data[0] = l1[0];
-			netMessage.Data[1] = l1[1];
-			netMessage.Data[2] = l1[2];
-			netMessage.Data[3] = l1[3];
+			netMessage.Data[0] = lengthBytes[0];
+			netMessage.Data[1] = lengthBytes[1];
+			netMessage.Data[2] = lengthBytes[2];
+			netMessage.Data[3] = lengthBytes[3];
 			// Bytes 4 and 5 hold the ushort message code. HEADER_SIZE must be at least 6, or the
 			// header bytes would overwrite the start of the payload.
-			netMessage.Data[4] = b1[0];
-			netMessage.Data[5] = b1[1];
+			netMessage.Data[4] = codeBytes[0];
+			netMessage.Data[5] = codeBytes[1];
 			return netMessage;
 		}
 
@@ -121,7 +121,7 @@ namespace PelbeRa
 			}
 			catch (Exception exc)
 			{
-				GDebug.LogError($"解析协议失败:{data.Code.ToString()}");
+				GDebug.LogError($"解析协议失败:{data.Code}");
 				GDebug.LogError($"解析协议失败:{exc.StackTrace}");
 			}
 			return 2;
@@ -502,7 +502,7 @@ namespace PelbeRa
 		public int BuyCount;
 
 		[ProtoMember(3)]
-		public long LasResetTime;
+		public long LastResetTime;
 
 		[ProtoMember(4)]
 		public long LastRecoverTime;

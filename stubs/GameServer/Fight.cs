@@ -50,8 +50,8 @@ namespace GameServer
         {
             var s = Setting(setting);
             long now = Server.NowMs, day = 86400000, zone = 8 * 3600000, interval = s[1] * 60000L;
-            if (!mRole.Tickets.TryGetValue(setting, out var t) || (t.LasResetTime + zone) / day != (now + zone) / day)
-                mRole.Tickets[setting] = t = new Ticket { Remain = s[0], LasResetTime = now, LastRecoverTime = now };
+            if (!mRole.Tickets.TryGetValue(setting, out var t) || (t.LastResetTime + zone) / day != (now + zone) / day)
+                mRole.Tickets[setting] = t = new Ticket { Remain = s[0], LastResetTime = now, LastRecoverTime = now };
             while (t.Remain < s[0] && interval > 0 && now - t.LastRecoverTime >= interval)
             {
                 t.Remain++;

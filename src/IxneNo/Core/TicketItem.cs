@@ -60,7 +60,7 @@ namespace IxneNo.Core
         }
 
         public long LastRecoverTime { get; private set; }
-        public long LasResetTime { get; private set; }
+        public long LastResetTime { get; private set; }
 
         public Action AddTicketHandler { get; private set; }
         public string Name { get; private set; }
@@ -90,7 +90,7 @@ namespace IxneNo.Core
         /// </summary>
         private void Check()
         {
-            if (TimeHelper.IsToday(LasResetTime))
+            if (TimeHelper.IsToday(LastResetTime))
             {
                 while (mRemain < MaxCount)
                 {
@@ -109,7 +109,7 @@ namespace IxneNo.Core
             {
                 mRemain = MaxCount;
                 mBuyCount = 0;
-                LasResetTime = TimeHelper.Now;
+                LastResetTime = TimeHelper.Now;
             }
         }
 
@@ -147,7 +147,7 @@ namespace IxneNo.Core
         {
             mRemain = remain;
             mBuyCount = buyCount;
-            LasResetTime = lastResetTime;
+            LastResetTime = lastResetTime;
             LastRecoverTime = lastRecoverTime;
         }
 
@@ -155,7 +155,7 @@ namespace IxneNo.Core
         {
             mRemain = ticket.Remain;
             mBuyCount = ticket.BuyCount;
-            LasResetTime = ticket.LasResetTime;
+            LastResetTime = ticket.LastResetTime;
             LastRecoverTime = ticket.LastRecoverTime;
         }
 
@@ -168,7 +168,7 @@ namespace IxneNo.Core
             Ticket ticket = new Ticket();
             ticket.Remain = this.Remain;
             ticket.BuyCount = this.BuyCount;
-            ticket.LasResetTime = this.LasResetTime;
+            ticket.LastResetTime = this.LastResetTime;
             ticket.LastRecoverTime = this.LastRecoverTime;
             return ticket;
         }
