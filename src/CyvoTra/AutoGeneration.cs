@@ -14,14 +14,14 @@ namespace CyvoTra
 		public long Id;			//	技能ID						
 		public long Name;		//	技能中文名
 		public long Desc;		//	技能描述					
-		public long Type;		//	类型							
-		public long Element;	//	属性
-		public long NeedLevel;	//	需求等级				
-		public string Icon;		//	图标							
 		/// <summary>
 		/// Type is compared against eSkillType values in SkillLevel, so table values must match
 		/// that enum.
 		/// </summary>
+		public long Type;		//	类型							
+		public long Element;	//	属性
+		public long NeedLevel;	//	需求等级				
+		public string Icon;		//	图标							
 		public double SkillCD;	//	CD
 		public long MaxLevel;	//	最大等级						
 		public string UpgradeCost;
