@@ -79,7 +79,7 @@ namespace DalleLio
                 int remain = mTicket.Remain;
                 if (remain < mTicket.MaxCount)
                 {
-                    double subTime = mTicket.RemainSenconds;
+                    double subTime = mTicket.RemainSeconds;
                     if (subTime > 0)
                     {
                         mRemain.text = $"剩余次数{remain}/{mTicket.MaxCount}({TimeHelper.GetTimeText(subTime)})";

@@ -180,7 +180,7 @@ namespace IxneNo.Core
         /// </summary>
         public void RemoveComponent<T>(bool includeSubClass = false) where T : IComponent
         {
-            var component = (IComponent)GetComponent<T>(includeSubClass);
+            var component = GetComponent<T>(includeSubClass);
             if (component != null)
             {
                 DestroyComponent(component);

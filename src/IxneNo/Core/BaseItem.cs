@@ -269,8 +269,7 @@ namespace IxneNo.Core
             int index = 0;
             foreach (var info in data)
             {
-                var item = Create(info, obtainWay);
-                array[index++] = item;
+                array[index++] = Create(info, obtainWay);
             }
             return array;
         }

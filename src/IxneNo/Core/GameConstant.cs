@@ -3,7 +3,7 @@ namespace IxneNo.Core
     public class GameConstant
     {
         /// <summary>
-        /// Shared constant kept as a single static value.
+        /// The soul-root mask with all five roots set (bits 1 to 5).
         /// </summary>
         public static readonly int FullSoulRoots = 62;
     }

@@ -58,8 +58,8 @@ namespace IxneNo.Core
             {
                 // This rounds the level up to the next multiple of 5, and an exact multiple moves
                 // up a full step: 7 becomes 10, and 10 becomes 15.
-                int yudi = level + (5 - level % 5);
-                return param[0] * yudi * yudi + param[1] * yudi + param[2];
+                int roundedLevel = level + (5 - level % 5);
+                return param[0] * roundedLevel * roundedLevel + param[1] * roundedLevel + param[2];
             }
             else if (formula.F == 5) //术法成长值_建筑
             {

@@ -184,7 +184,7 @@ namespace IxneNo.Core
         /// </summary>
         public RoleAttrCollection()
         {
-            Attributes = new double[33];
+            Attributes = new double[(int)eRoleAttribute.Count];
         }
 
         /// <summary>
@@ -241,9 +241,8 @@ namespace IxneNo.Core
         /// </summary>
         public double TotalEleDefense()
         {
-            double attr = MetalDef +
+            return MetalDef +
                 WoodDef + WaterDef + FireDef + EarthDef;
-            return attr;
         }
     }
 }

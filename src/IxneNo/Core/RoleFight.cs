@@ -72,23 +72,23 @@ namespace IxneNo.Core
         protected override void AddEventHandlers()
         {
             base.AddEventHandlers();
-            AddEventHandler(eEvent.Role_OnUseSkill, new EventHandler(OnRoleUseSkill));
-            AddEventHandler(eEvent.Role_OnStartSkillAction, new EventHandler(OnStartSkillAction));
-            AddEventHandler(eEvent.Role_OnFinishSkillAction, new EventHandler(OnFinishSkillAction));
-            AddEventHandler(eEvent.Role_OnSkillColliderHit, new EventHandler(OnSkillColliderHit));
-            AddEventHandler(eEvent.Role_BeSkillColliderHit, new EventHandler(BeSkillColliderHit));
+            AddEventHandler(eEvent.Role_OnUseSkill, OnRoleUseSkill);
+            AddEventHandler(eEvent.Role_OnStartSkillAction, OnStartSkillAction);
+            AddEventHandler(eEvent.Role_OnFinishSkillAction, OnFinishSkillAction);
+            AddEventHandler(eEvent.Role_OnSkillColliderHit, OnSkillColliderHit);
+            AddEventHandler(eEvent.Role_BeSkillColliderHit, BeSkillColliderHit);
         }
 
         /// <summary>
-        /// Only items whose config Type is 1 replace the weapon skill. Any other item, or a null
-        /// item, leaves the skills as they are.
+        /// Only weapons replace the weapon skill. Any other item, or a null item, leaves the
+        /// skills as they are.
         /// </summary>
         public void UpdateEquipment(BaseItem item)
         {
             if (item != null)
             {
                 Equipment equipment = item.AsEquipment;
-                if (equipment != null && equipment.Cfg.Type == 1)
+                if (equipment != null && equipment.Cfg.Type == (long)eEquipment.Weapon)
                 {
                     // The old weapon skill, and the effects it started, are removed before the new
                     // one is added. This keeps at most one weapon skill in Skills.

@@ -49,29 +49,28 @@ namespace IxneNo.Core
                 Base.Update(ZenroNor.eRoleAttribute.DodgeRate, level * level * monsters.DodgeRate[0] + level * monsters.DodgeRate[1]);
                 Base.Update(ZenroNor.eRoleAttribute.HitRate, level * level * monsters.HitRate[0] + level * monsters.HitRate[1]);
                 Base.Update(ZenroNor.eRoleAttribute.MoveSpeed, 3);
-                // Element ids 1 to 5 select metal, wood, water, fire and earth. Each matching
-                // element gets the same EleAtk and EleDef curve.
-                if (elements.ContainsValue(1))
+                // Each matching element gets the same EleAtk and EleDef curve.
+                if (elements.ContainsValue((int)ZenroNor.eSoulRoot.Metal))
                 {
                     Base.Update(ZenroNor.eRoleAttribute.MetalAtk, level * level * monsters.EleAtk[0] + level * monsters.EleAtk[1]);
                     Base.Update(ZenroNor.eRoleAttribute.MetalDef, level * level * monsters.EleDef[0] + level * monsters.EleDef[1]);
                 }
-                if (elements.ContainsValue(2))
+                if (elements.ContainsValue((int)ZenroNor.eSoulRoot.Wood))
                 {
                     Base.Update(ZenroNor.eRoleAttribute.WoodAtk, level * level * monsters.EleAtk[0] + level * monsters.EleAtk[1]);
                     Base.Update(ZenroNor.eRoleAttribute.WoodDef, level * level * monsters.EleDef[0] + level * monsters.EleDef[1]);
                 }
-                if (elements.ContainsValue(3))
+                if (elements.ContainsValue((int)ZenroNor.eSoulRoot.Water))
                 {
                     Base.Update(ZenroNor.eRoleAttribute.WaterAtk, level * level * monsters.EleAtk[0] + level * monsters.EleAtk[1]);
                     Base.Update(ZenroNor.eRoleAttribute.WaterDef, level * level * monsters.EleDef[0] + level * monsters.EleDef[1]);
                 }
-                if (elements.ContainsValue(4))
+                if (elements.ContainsValue((int)ZenroNor.eSoulRoot.Fire))
                 {
                     Base.Update(ZenroNor.eRoleAttribute.FireAtk, level * level * monsters.EleAtk[0] + level * monsters.EleAtk[1]);
                     Base.Update(ZenroNor.eRoleAttribute.FireDef, level * level * monsters.EleDef[0] + level * monsters.EleDef[1]);
                 }
-                if (elements.ContainsValue(5))
+                if (elements.ContainsValue((int)ZenroNor.eSoulRoot.Earth))
                 {
                     Base.Update(ZenroNor.eRoleAttribute.EarthAtk, level * level * monsters.EleAtk[0] + level * monsters.EleAtk[1]);
                     Base.Update(ZenroNor.eRoleAttribute.EarthDef, level * level * monsters.EleDef[0] + level * monsters.EleDef[1]);
@@ -103,9 +102,9 @@ namespace IxneNo.Core
         {
             if (equipments != null)
             {
-                // Exactly 7 slots are read, so the array must have at least 7 entries or an index
-                // error is thrown.
-                for (int i = 0; i <7; i++)
+                // Every slot up to eEquipment.Count is read, so the array must be at least that
+                // long or an index error is thrown.
+                for (int i = 0; i < (int)eEquipment.Count; i++)
                 {
                     BaseItem equipment = equipments[i];
                     if (equipment != null)
@@ -120,16 +119,16 @@ namespace IxneNo.Core
         {
             if (skills != null)
             {
-                // Slot 0 is skipped. Skill i adds to attribute 8+i-1 and 13+i-1, so skills 1 to 5
-                // feed attributes 8 to 12 and 13 to 17. Every entry must be non-null, and only
-                // gongfa skills return non-zero values here.
+                // Slot 0 is skipped. Skills 1 to 5 feed MetalAtk to EarthAtk and MetalDef to
+                // EarthDef. Every entry must be non-null, and only gongfa skills return non-zero
+                // values here.
                 for (int i = 1; i < skills.Length; i++)
                 {
                     SkillLevel skill = skills[i];
                     if (skill.Level > 0)
                     {
-                        Base.Attributes[8 + i - 1] += skill.EleAtk;
-                        Base.Attributes[13 + i - 1] += skill.EleDef;
+                        Base.Attributes[(int)ZenroNor.eRoleAttribute.MetalAtk + i - 1] += skill.EleAtk;
+                        Base.Attributes[(int)ZenroNor.eRoleAttribute.MetalDef + i - 1] += skill.EleDef;
                     }
                 }
             }
@@ -145,8 +144,8 @@ namespace IxneNo.Core
             {
                 foreach (var modifier in panacea.Modifiers)
                 {
-                    // Only modifiers with an attribute index below 33 are applied to roles.
-                    if (modifier.AttrName < 33)
+                    // Only modifiers of role attributes are applied to roles.
+                    if (modifier.AttrName < (int)ZenroNor.eRoleAttribute.Count)
                     {
                         AddModifier(modifier);
                     }
@@ -166,7 +165,7 @@ namespace IxneNo.Core
                 // ones removed.
                 foreach (var modifier in panacea.Modifiers)
                 {
-                    if (modifier.AttrName < 33)
+                    if (modifier.AttrName < (int)ZenroNor.eRoleAttribute.Count)
                     {
                         RemoveModifier(modifier);
                     }

@@ -19,7 +19,7 @@ namespace IxneNo.Core
         /// <summary>
         /// Seconds until the next refill; Interval is in minutes.
         /// </summary>
-        public double RemainSenconds
+        public double RemainSeconds
         {
             get
             {

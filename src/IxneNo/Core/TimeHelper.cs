@@ -29,7 +29,7 @@ namespace IxneNo.Core
         {
             get
             {
-                return GetTimestamp(System.DateTime.UtcNow) + TimeDifference; ;
+                return GetTimestamp(System.DateTime.UtcNow) + TimeDifference;
             }
         }
 
@@ -75,20 +75,20 @@ namespace IxneNo.Core
         {
             seconds = System.Math.Floor(seconds);
             double mins = System.Math.Floor(seconds / 60);
-            double hous = System.Math.Floor(mins / 60);
-            double days = System.Math.Floor(hous / 24);
+            double hours = System.Math.Floor(mins / 60);
+            double days = System.Math.Floor(hours / 24);
             // Subtract larger units from the floored totals so each field holds only its
             // remainder.
             seconds -= mins * 60;
-            mins -= hous * 60;
-            hous -= days * 24;
+            mins -= hours * 60;
+            hours -= days * 24;
             if (days > 0)
             {
-                return (days > 9 ? days.ToString() : "0" + days) + ":" + (hous > 9 ? hous.ToString() : "0" + hous) + ":" + (mins > 9 ? mins.ToString() : "0" + mins);
+                return (days > 9 ? days.ToString() : "0" + days) + ":" + (hours > 9 ? hours.ToString() : "0" + hours) + ":" + (mins > 9 ? mins.ToString() : "0" + mins);
             }
-            else if (hous > 0)
+            else if (hours > 0)
             {
-                return (hous > 9 ? hous.ToString() : "0" + hous) + ":" + (mins > 9 ? mins.ToString() : "0" + mins) + ":" + (seconds > 9 ? seconds.ToString() : "0" + seconds);
+                return (hours > 9 ? hours.ToString() : "0" + hours) + ":" + (mins > 9 ? mins.ToString() : "0" + mins) + ":" + (seconds > 9 ? seconds.ToString() : "0" + seconds);
             }
             else if (mins > 0)
             {
@@ -106,12 +106,10 @@ namespace IxneNo.Core
         /// </summary>
         public static bool IsToday(double timestamp)
         {
-            // Offset in ticks: the hour count times Hour2MS is a millisecond figure used here as
-            // ticks, added to the 1970 epoch ticks.
-            long date = 80000 * TimeHelper.Hour2MS + TimeHelper.TimeOffset.Ticks;
-            // Milliseconds times 10000 converts to DateTime ticks (100 ns each).
-            System.DateTime dt1 = new System.DateTime((long)(date + timestamp * 10000));
-            System.DateTime dt2 = new System.DateTime(date + TimeHelper.Now * 10000);
+            // Eight hours (UTC+8) in ticks, added to the 1970 epoch ticks.
+            long date = 8 * TimeHelper.Hour2MS * System.TimeSpan.TicksPerMillisecond + TimeHelper.TimeOffset.Ticks;
+            System.DateTime dt1 = new System.DateTime((long)(date + timestamp * System.TimeSpan.TicksPerMillisecond));
+            System.DateTime dt2 = new System.DateTime(date + TimeHelper.Now * System.TimeSpan.TicksPerMillisecond);
             if (dt2.Day != dt1.Day)
                 return false;
             if (dt2.Month != dt1.Month)

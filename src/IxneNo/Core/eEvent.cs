@@ -252,7 +252,8 @@ namespace IxneNo.Core
         Ring,
         Jewelry,
         /// <summary>
-        /// Count is 6, matching six Tab entries for Dazao, Qianghua and Zhuling in eReddot.
+        /// Count is 7, as None takes 0; the six slots match the six Tab entries for Dazao,
+        /// Qianghua and Zhuling in eReddot.
         /// </summary>
         Count,
     }
