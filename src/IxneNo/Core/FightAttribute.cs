@@ -64,9 +64,7 @@ namespace IxneNo.Core
 
         public void UpdateAttributes(bool force = false)
         {
-            // A non-short-circuit OR; both operands are plain booleans, so the result is the same
-            // as ||.
-            if (Changed | force)
+            if (Changed || force)
             {
                 Changed = false;
                 // Final must be reset to Base before the loop; otherwise modifiers would stack
