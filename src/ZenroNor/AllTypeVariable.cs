@@ -104,11 +104,11 @@ public class  EnumVariable : Variable<object>
 {
     protected override void OnDeserialize() 
     {
-        var ss          = mVariable.Type;
+        var typeName    = mVariable.Type;
         // The enum type name sits after "[[" and before the first comma of the generic argument.
-        ss              = ss.Substring(ss.IndexOf("[[") + 2);
-        ss              = ss.Substring(0,ss.IndexOf(","));
-        Value           = Enum.Parse( Type.GetType(ss),mVariable.Value);
+        typeName        = typeName.Substring(typeName.IndexOf("[[") + 2);
+        typeName        = typeName.Substring(0,typeName.IndexOf(","));
+        Value           = Enum.Parse( Type.GetType(typeName),mVariable.Value);
     }
 
 }

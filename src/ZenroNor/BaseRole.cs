@@ -70,7 +70,7 @@ namespace ZenroNor
             return null;
         }
         /// <summary>
-        /// 重置Cd时间
+        /// 重置条件参数
         /// </summary>
         public void ResetConditionParameters()
         {
@@ -128,10 +128,9 @@ namespace ZenroNor
             SoulRoots.Reset(0);
             Elements.Clear();
 
-            var NUM = 6;
             if (num < 2)
             {
-                var index = GRandom.Range(1, NUM);
+                var index = GRandom.Range(1, (int)eSoulRoot.Count);
                 Elements.Add(index);
                 SoulRoots.AddValue(index);
             }
@@ -139,7 +138,7 @@ namespace ZenroNor
             {
                 // This starts from all five elements and drops random ones until num remain. For
                 // example, num 3 might leave [1,4,5], and num 5 or more keeps all five.
-                for (int i = 1; i < NUM; ++i)
+                for (int i = 1; i < (int)eSoulRoot.Count; ++i)
                 {
                     Elements.Add(i);
                 }
@@ -159,10 +158,9 @@ namespace ZenroNor
         /// <param name="elements"></param>
         public void SetElements(int elements)
         {
-            var NUM = 6;
             SoulRoots.Reset(elements);
             Elements.Clear();
-            for (int i = 1; i < NUM; ++i)
+            for (int i = 1; i < (int)eSoulRoot.Count; ++i)
             {
                 if (SoulRoots.ContainsValue(i))
                 {

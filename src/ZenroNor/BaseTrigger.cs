@@ -73,7 +73,7 @@ public abstract class BaseTrigger : DBObjectRuntime , IxneNo.Core.IAgent
 	{
 		// Handlers read Source and EventArgs when they run, so a later event can change the
 		// arguments a delayed run sees.
-		IxneNo.Core.GContext.I.AddDelayCall(new IxneNo.Core.TickHandler(RunHandlers),EventTime);
+		IxneNo.Core.GContext.I.AddDelayCall(RunHandlers,EventTime);
 	}
 	protected void RunHandlers(float delayTime)
 	{

@@ -95,11 +95,11 @@ namespace ZenroNor
                 {
                     for (int i = 0; i < count; ++i)
                     {
-                        var c = items[i];
+                        var modifier = items[i];
                         // Same rule for each modifier: Id above 0 takes the value from the skill
                         // level, otherwise the configured value stays.
-                        if (c.Value.Id > 0) { c.Modifier.SetValue(skill.GetAttribute(c.Value.Id - 1, c.Value.Value)); }
-                        c.Apply(Owner);
+                        if (modifier.Value.Id > 0) { modifier.Modifier.SetValue(skill.GetAttribute(modifier.Value.Id - 1, modifier.Value.Value)); }
+                        modifier.Apply(Owner);
                     }
                 }
             }

@@ -59,12 +59,12 @@ namespace ZenroNor
         /// </summary>
         public T GetVariable<T>(string name, T defaultValue = default(T))
         {
-            IVariable va = GetVariable(name);
-            if (va != null)
+            IVariable variable = GetVariable(name);
+            if (variable != null)
             {
-                if (va.GetValue() != null)
+                if (variable.GetValue() != null)
                 {
-                    return (T)va.GetValue();
+                    return (T)variable.GetValue();
                 }
             }
             return defaultValue;

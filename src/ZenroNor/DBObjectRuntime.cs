@@ -135,7 +135,7 @@ namespace ZenroNor
             if (db != null)
             {
                 // Each call pops a separate runtime, which the caller owns and must recycle.
-                return (T)db.PopRuntime<T>();
+                return db.PopRuntime<T>();
             }
             return default(T);
         }
@@ -151,7 +151,7 @@ namespace ZenroNor
                     var count = array.Count;
                     for (int i = 0; i < count; ++i)
                     {
-                        list.Add((T)array[i].PopRuntime<T>());
+                        list.Add(array[i].PopRuntime<T>());
                     }
                 }
             }
@@ -167,7 +167,7 @@ namespace ZenroNor
                     var count = array.Count;
                     for (int i = 0; i < count; ++i)
                     {
-                        list.Add((T)array[i].PopRuntime<T>());
+                        list.Add(array[i].PopRuntime<T>());
                     }
                 }
             }

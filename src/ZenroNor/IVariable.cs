@@ -22,29 +22,29 @@ namespace ZenroNor
         public         abstract void      Deserialize();
         public static IVariable Create(Variable variable)
         {
-            string ss = variable.Type;
-            if(ss.Contains("DBArrayVariable"))
+            string typeName = variable.Type;
+            if(typeName.Contains("DBArrayVariable"))
             {
-                ss = "ZenroNor.DBArrayVariable";   
+                typeName = "ZenroNor.DBArrayVariable";   
             }
-            else if(ss.Contains("DBVariable"))
+            else if(typeName.Contains("DBVariable"))
             {
-                ss = "ZenroNor.DBVariable";   
+                typeName = "ZenroNor.DBVariable";   
             }
-            else if(ss.Contains("EnumVariable"))
+            else if(typeName.Contains("EnumVariable"))
             {
-                ss = "ZenroNor.EnumVariable";   
+                typeName = "ZenroNor.EnumVariable";   
             }
             // When the type is not found, the error is logged and null is returned, so callers
             // must handle null.
             try
             {
-                var result    = (IVariable)Activator.CreateInstance(Type.GetType(ss));
+                var result    = (IVariable)Activator.CreateInstance(Type.GetType(typeName));
                 result.mVariable = variable;
                 result.Deserialize();
                 return result;
             }
-            catch (Exception e) { UnityEngine.Debug.LogError("找不到类型:" + ss); UnityEngine.Debug.LogError(e.StackTrace); }
+            catch (Exception e) { UnityEngine.Debug.LogError("找不到类型:" + typeName); UnityEngine.Debug.LogError(e.StackTrace); }
             return null;
         }
     }

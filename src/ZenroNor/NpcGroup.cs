@@ -31,15 +31,15 @@ namespace ZenroNor
         /// </summary>
         public override int GetRemainCount()
         {
-            var spawner = mSpawners;
-            var count = spawner.Count;
+            var spawners = mSpawners;
+            var count = spawners.Count;
             var num = 0;
             if (count > 0)
             {
                 for (int i = 0; i < count; i++)
                 {
-                    var temp = spawner[i];
-                    if (temp != null && !temp.RoleDead)
+                    var spawner = spawners[i];
+                    if (spawner != null && !spawner.RoleDead)
                     {
                         num++;
                     }

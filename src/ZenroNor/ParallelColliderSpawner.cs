@@ -18,18 +18,18 @@ namespace ZenroNor
         }
 
         /// <summary>
-        /// Offsets are lateral distances, not angles, despite the name. Example: Range 4, Count 3
-        /// gives offsets -2, 0, 2 along right. Count 1 gives the single offset 0.
+        /// Offsets are lateral distances. Example: Range 4, Count 3 gives offsets -2, 0, 2 along
+        /// right. Count 1 gives the single offset 0.
         /// </summary>
         protected override void OnCreateColliders(RoleContext attacker, RoleContext target, Vector3 startPosition, Vector3 targetPosition)
         {
-            var radian0 = Count > 1 ? -Range * 0.5f : 0f;
+            var firstOffset = Count > 1 ? -Range * 0.5f : 0f;
             var delta = Count > 1 ? Range / (Count - 1) : 0f;
             var forward = (targetPosition - startPosition).normalized;
             var right = Vector3.Cross(forward, Vector3.up).normalized;
             for (int i = 0; i < Count; i++)
             {
-                var offset = right * (radian0 + delta * i);
+                var offset = right * (firstOffset + delta * i);
                 var collider = mCollider.PopRuntime<SkillCollider>();
                 collider.Attacker.Reset(attacker);
                 collider.Target.Reset(target);

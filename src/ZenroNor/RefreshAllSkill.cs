@@ -28,14 +28,14 @@ namespace ZenroNor
             int count = skills.Count;
             if (count > 0)
             {
-                Skill temp;
+                Skill skill;
                 for (int i = 0; i < count; i++)
                 {
-                    temp = skills[i];
-                    if (temp != null)
+                    skill = skills[i];
+                    if (skill != null)
                     {
-                        if (temp.Level != null && temp.Level.IsZhanji)
-                            temp.ResetCoolDownTime();
+                        if (skill.Level != null && skill.Level.IsZhanji)
+                            skill.ResetCoolDownTime();
                     }
                 }
             }

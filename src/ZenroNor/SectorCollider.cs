@@ -9,7 +9,7 @@ namespace ZenroNor
         /// Size.z is the radius and Size.x is the full angle in degrees.
         /// </summary>
         public float Radius => Size.z;
-        public float Radian => Size.x;
+        public float Angle => Size.x;
         /// <summary>
         /// Above 180 degrees the sector is treated as a full circle.
         /// </summary>
@@ -42,7 +42,7 @@ namespace ZenroNor
                     // This projects onto the local horizontal plane, so height does not affect the
                     // angle, which is then measured from the local forward axis.
                     offset.Set(right, 0, forward);
-                    return Vector3.Angle(Vector3.forward, offset) < Radian * 0.5f;
+                    return Vector3.Angle(Vector3.forward, offset) < Angle * 0.5f;
                 }
             }
             return false;
@@ -57,7 +57,7 @@ namespace ZenroNor
 
         protected override void OnUpdate()
         {
-            float angle = Radian;
+            float angle = Angle;
             float radius = Radius;
 
             if (IsCircle)

@@ -10,7 +10,7 @@ namespace ZenroNor
             // Angles run from -Range/2 to +Range/2. Above 350 degrees the step is Range/Count so
             // the last shot does not overlap the first. Example: Range 360, Count 4 gives 90
             // degree steps; Range 90, Count 3 gives -45, 0, 45. Count 1 shoots straight ahead.
-            float radian0 = Count > 1 ? -Range * 0.5f : 0f;
+            float firstAngle = Count > 1 ? -Range * 0.5f : 0f;
             float delta = Count > 1 ? Range / (Range > 350 ? Count : Count - 1) : 0f;
             Vector3 forward = (targetPosition - startPosition).normalized;
             // Rotation axis is perpendicular to forward within the vertical plane, so the fan
@@ -23,7 +23,7 @@ namespace ZenroNor
                 collider.Attacker.Reset(attacker);
                 collider.Target.Reset(target);
                 collider.StartPosition = startPosition;
-                collider.TargetPosition = startPosition + Quaternion.AngleAxis(radian0 + i * delta, nor) * forward * dis;
+                collider.TargetPosition = startPosition + Quaternion.AngleAxis(firstAngle + i * delta, nor) * forward * dis;
                 collider.ChildIndex = i;
                 AddCollider(collider);
             }

@@ -42,7 +42,7 @@ namespace ZenroNor
             CoolDownTime = GetVariable("CoolDownTime", 0f);
             LockMode = GetVariable("LockMode", eLockMode.None);
 
-            // Defaults to 2, which CheckRelation reads as the same-camp value.
+            // Defaults to 2, the Enemy bit (1 << eRelationLimit.Enemy), so other camps are allowed.
             mRelationLimit.Reset(GetVariable<int>("RelationLimit", 2));
 
             // The loop below fills the triggers once, each with this skill as its source.
@@ -124,27 +124,27 @@ namespace ZenroNor
         }
 
         /// <summary>
-        /// Relation values: 0 allows self, 2 same camp, 1 other camp; a target that passes none is
-        /// still allowed when it is the owner's PK target.
+        /// Relation bits: Self allows the owner, Teammate the same camp, Enemy other camps; a
+        /// target that passes none is still allowed when it is the owner's PK target.
         /// </summary>
         public bool CheckRelation(RoleContext target)
         {
             if (target == null)
                 return false;
 
-            if (mRelationLimit.ContainsValue(0))
+            if (mRelationLimit.ContainsValue((int)eRelationLimit.Self))
             {
                 if (target == Owner)
                     return true;
             }
 
-            if(mRelationLimit.ContainsValue(2))
+            if(mRelationLimit.ContainsValue((int)eRelationLimit.Teammate))
             {
                 if (target.Camp == Owner.Camp)
                     return true;
             }
 
-            if(mRelationLimit.ContainsValue(1))
+            if(mRelationLimit.ContainsValue((int)eRelationLimit.Enemy))
             {
                 if (target.Camp != Owner.Camp)
                     return true;
@@ -263,8 +263,7 @@ namespace ZenroNor
         {
             if(Owner != null)
             {
-                var data = Owner.GetParameter(id);
-                return data;
+                return Owner.GetParameter(id);
             }
 
             return null;
@@ -321,12 +320,12 @@ namespace ZenroNor
             {
                 if (rootType.ContainsValue(i + 1))
                 {
-                    // Root i reads attack damage from slot 8 + i, the defender's penetration
-                    // defense from 13 + i and attack penetration from 19 + i.
-                    double atkDamage = atkAttrs[8 + i];
-                    double defPenetration = defAttrs[13 + i];
+                    // Root i + 1 reads attack damage from MetalAtk + i, the defender's penetration
+                    // defense from MetalDef + i and attack penetration from ExtraMetalHurt + i.
+                    double atkDamage = atkAttrs[(int)eRoleAttribute.MetalAtk + i];
+                    double defPenetration = defAttrs[(int)eRoleAttribute.MetalDef + i];
 
-                    double atkPenetration = atkAttrs[19 + i];
+                    double atkPenetration = atkAttrs[(int)eRoleAttribute.ExtraMetalHurt + i];
 
                     result += NumericalFormula.CalcSkillDamage(atk, def, atkDamage, defPenetration, formulaValue, atkPenetration);
                 }

@@ -461,14 +461,14 @@ namespace ZenroNor
             mAxisZ = (TargetPosition - StartPosition).normalized;
             mAxisX = Vector3.Cross(mAxisZ, Vector3.up).normalized;
 
-            // Chord length between start and target, not an angle.
-            var radian = (TargetPosition - StartPosition).magnitude;
+            // Chord length between start and target.
+            var chord = (TargetPosition - StartPosition).magnitude;
             var halfAngle = Radian * 0.5f;
-            var v2 = 90f - halfAngle;
+            var centerAngle = 90f - halfAngle;
 
             // Radius from chord and arc angle: chord 10 with Radian 60 gives 5 / sin 30° = 10.
-            mRadius = 0.5f * radian / Mathf.Sin(halfAngle * Mathf.Deg2Rad);
-            mCenter = StartPosition + Quaternion.AngleAxis(-v2, mAxisX) * mAxisZ * mRadius;
+            mRadius = 0.5f * chord / Mathf.Sin(halfAngle * Mathf.Deg2Rad);
+            mCenter = StartPosition + Quaternion.AngleAxis(-centerAngle, mAxisX) * mAxisZ * mRadius;
 
             // Axes reset so that angle 0 points from the center at the start position.
             mAxisZ = (StartPosition - mCenter).normalized;

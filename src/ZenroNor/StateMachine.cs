@@ -20,9 +20,9 @@ namespace ZenroNor
                 var count = layers.Count;
                 for (int i = 0; i < count; ++i)
                 {
-                    var o = layers[i].PopRuntime<StateMachineLayer>();
-                    o.Init(this, i);
-                    list.Add(o);
+                    var layer = layers[i].PopRuntime<StateMachineLayer>();
+                    layer.Init(this, i);
+                    list.Add(layer);
                 }
             }
         }
@@ -51,7 +51,7 @@ namespace ZenroNor
             return null;
         }
         /// <summary>
-        /// 寻找层级状状态机
+        /// 寻找层级状态机
         /// </summary>
         /// <param name="name"></param>
         /// <returns></returns>

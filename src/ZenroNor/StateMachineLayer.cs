@@ -37,13 +37,13 @@ namespace ZenroNor
                 var count = states.Count;
                 for (int i = 0; i < count; ++i)
                 {
-                    var o = states[i].PopRuntime<StateMachineState>();
-                    o.Init(this);
-                    list.Add(o);
+                    var state = states[i].PopRuntime<StateMachineState>();
+                    state.Init(this);
+                    list.Add(state);
                     // If several AnyState entries exist, the last one wins.
-                    if (o is AnyState)
+                    if (state is AnyState)
                     {
-                        mAnyState = o;
+                        mAnyState = state;
                     }
                 }
             }
@@ -173,9 +173,8 @@ namespace ZenroNor
                     mWaitUpdate = false;
 
                     // 状态过滤检查
-                    var cmpState = mAnyState;
                     // AnyState transitions take priority over those of the current state.
-                    var trans = cmpState != null ? cmpState.CheckTransitions(curState.CurTime) : null;
+                    var trans = mAnyState != null ? mAnyState.CheckTransitions(curState.CurTime) : null;
                     if (trans == null)
                     {
                         trans = curState.CheckTransitions(curState.CurTime);

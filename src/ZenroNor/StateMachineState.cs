@@ -66,14 +66,14 @@ public class StateMachineState : DBObjectRuntime {
     /// </summary>
     public IxneNo.Core.IStateMachineTransition CheckTransitions(float curTime)
     {
-		var tranlist              = mTransitions;
-		var count                 = tranlist.Count;
+		var transitions           = mTransitions;
+		var count                 = transitions.Count;
 		//
         if (count > 0)
 		{
             for (int i = 0; i < count; ++i)
 			{
-				var transition        = tranlist[i];
+				var transition        = transitions[i];
 				//
 				if(curTime >= 0 && curTime < transition.ExitTime)continue;
 				// 判断是否满足条件

@@ -22,10 +22,10 @@ public class UnityDB {
 			{
 				for(var i = 0;i < count;i ++)
 				{
-					var read = items[i];
-					if(read != null)
+					var item = items[i];
+					if(item != null)
 					{
-						list.Add( read.PopRuntime<T>() );
+						list.Add( item.PopRuntime<T>() );
 					}
 				}
 			}
@@ -40,9 +40,9 @@ public class UnityDB {
 		{
 			for(var i = 0;i < count;i ++)
 			{
-				var read = items[i];
-				if(read != null && read.ConfigId == id)
-					return read;
+				var item = items[i];
+				if(item != null && item.ConfigId == id)
+					return item;
 			}
 		}
 		return null;
@@ -56,9 +56,9 @@ public class UnityDB {
 		{
 			for(var i = 0;i < count;i ++)
 			{
-				var read = items[i];
-				if(read != null && read.ConfigName == name)
-					return read;
+				var item = items[i];
+				if(item != null && item.ConfigName == name)
+					return item;
 			}
 		}
 		return null;
