@@ -99,10 +99,10 @@ namespace DalleLio
                 //
                 if (Node.Active)
                 {
-                    var ir = CreateResource();
-                    if(ir != null)
+                    var res = CreateResource();
+                    if(res != null)
                     {
-                        LoadResource(ir);
+                        LoadResource(res);
                     }
                 }
             }
@@ -203,10 +203,10 @@ namespace DalleLio
             {// 还没Load完成
                 if (mResource == null)
                 {
-                    var ir = CreateResource();
-                    if(ir != null)
+                    var res = CreateResource();
+                    if(res != null)
                     {
-                        LoadResource(ir);
+                        LoadResource(res);
                     }
                 }
                 else

@@ -43,24 +43,24 @@ namespace DalleLio
 
         public void GetCiyuanItems(ScrollDataSource dataSource)
         {
-            FastArray<CiyuanItem> cys = mCiyuans;
-            int count = cys.Count;
+            FastArray<CiyuanItem> ciyuans = mCiyuans;
+            int count = ciyuans.Count;
             for (int i = 0; i < count; i++)
             {
-                var cy = cys[i];
-                dataSource.AddOrUpdateItem(cy.ConfigId.ToString(), cy, false);
+                var ciyuan = ciyuans[i];
+                dataSource.AddOrUpdateItem(ciyuan.ConfigId.ToString(), ciyuan, false);
             }
         }
 
         public CiyuanItem GetCiyuanItem(long id)
         {
-            FastArray<CiyuanItem> cys = mCiyuans;
-            int count = cys.Count;
+            FastArray<CiyuanItem> ciyuans = mCiyuans;
+            int count = ciyuans.Count;
             for (int i = 0; i < count; i++)
             {
-                var cy = cys[i];
-                if (cy.ConfigId == id)
-                    return cy;
+                var ciyuan = ciyuans[i];
+                if (ciyuan.ConfigId == id)
+                    return ciyuan;
             }
             return null;
         }
@@ -185,16 +185,16 @@ namespace DalleLio
             // Without a ticket left, no item can count.
             if (Ticket.Remain > 0)
             {
-                long stage1 = Context.GetComponent<RoleModule>().StateLevel.Level1;
+                long level1 = Context.GetComponent<RoleModule>().StateLevel.Level1;
                 var now = TimeHelper.Now;
-                FastArray<CiyuanItem> cys = mCiyuans;
-                int count = cys.Count;
+                FastArray<CiyuanItem> ciyuans = mCiyuans;
+                int count = ciyuans.Count;
                 for (int i = 0; i < count; i++)
                 {
-                    var cy = cys[i];
-                    if(now < cy.CloseTime)
+                    var ciyuan = ciyuans[i];
+                    if(now < ciyuan.CloseTime)
                     {
-                        if (cy.Cfg.States.Contains(stage1))
+                        if (ciyuan.Cfg.States.Contains(level1))
                         {
                             ++count3;
                             break;

@@ -76,15 +76,15 @@ namespace DalleLio
             }
 
             // Both references are read only after the loop confirms both are loaded.
-            var db1 = unityDB.Reference as TextAsset;
-            var db2 = tableDB.Reference as TextAsset;
-            Singleton<ZenroNor.DBManager>.Instance.Init(db1.text, db2.text);
+            var unityData = unityDB.Reference as TextAsset;
+            var tableData = tableDB.Reference as TextAsset;
+            Singleton<ZenroNor.DBManager>.Instance.Init(unityData.text, tableData.text);
 
-            var datas = Singleton<ZenroNor.DBManager>.Instance.Tables.Languages;
+            var languages = Singleton<ZenroNor.DBManager>.Instance.Tables.Languages;
             // Only the Chs column is registered, so every text id maps to that one language.
-            foreach (var data in datas)
+            foreach (var language in languages)
             {
-                Multilingual.SetText(data.Id, data.Chs);
+                Multilingual.SetText(language.Id, language.Chs);
             }
         }
 

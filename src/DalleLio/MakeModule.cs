@@ -96,9 +96,9 @@ namespace DalleLio {
 
         private void S2CMakeInfo(ProtoMessage args) {
             var response = (args as S2CMakeInfo);
-            ResotreLevels(response.ForgeLevels, Forges);
-            ResotreLevels(response.PuppetLevels, Puppets);
-            ResotreLevels(response.AlchemyLevels, Alchemies);
+            RestoreLevels(response.ForgeLevels, Forges);
+            RestoreLevels(response.PuppetLevels, Puppets);
+            RestoreLevels(response.AlchemyLevels, Alchemies);
             NeedCountReddot = true;
         }
 
@@ -106,7 +106,7 @@ namespace DalleLio {
         /// Levels whose Id has no drawing in the map are ignored, including ids missing from the
         /// local table.
         /// </summary>
-        private void ResotreLevels(List<MakeLevel> levels, Dictionary<long, DrawingItem> dic) {
+        private void RestoreLevels(List<MakeLevel> levels, Dictionary<long, DrawingItem> dic) {
             foreach (var level in levels) {
                 DrawingItem item;
                 if (dic.TryGetValue(level.Id, out item)) {
@@ -249,7 +249,7 @@ namespace DalleLio {
                     // Infusion must keep the soul root already on the item; a different type, or
                     // type 0, returns false without a notice.
                     if (equipment.Data.ZhulingType == eSoulRoot.None || equipment.Data.ZhulingType == type) {
-                        if ((int) type != 0) {
+                        if (type != eSoulRoot.None) {
                             var curLevel = equipment.Data.ZhulingLevel;
                             var toLevel = (long) Mathf.Min(curLevel + (count > 0 ? count : 1), equipment.Cfg.MaxLevelZL);
                             var cost = NumericalFormula.CalcZhulingFromToCost(curLevel, toLevel, equipment.Cfg.Rank);
@@ -333,7 +333,7 @@ namespace DalleLio {
                     // Compared before the update, since after it the level would already match the
                     // reply.
                     if (response.Level > equipment.Data.ZhulingLevel) {
-                        GNotice.Show($"注灵成功");
+                        GNotice.Show("注灵成功");
                     }
 
                     equipment.SetZhulingType((eSoulRoot) response.Type);
@@ -377,7 +377,7 @@ namespace DalleLio {
                 ClearTabReddots(QianghuaTabRedots);
                 ClearTabReddots(ZhulingTabRedots);
                 // Equipment slots 1 to 6 are checked; slot 0 is not.
-                for (int i = 1; i < 7; i++) {
+                for (int i = 1; i < (int)eEquipment.Count; i++) {
                     //计算装备强化和注灵数据
                     var item = roleModule.Equipments[i];
                     if (item != null) {
@@ -387,8 +387,8 @@ namespace DalleLio {
                             if (!equipment.IsMaxQianghuaLevel) {
                                 // The dot needs only the cost of the next single level, unlike the
                                 // multi-level cost check made on request.
-                                var costalQH = NumericalFormula.CalcQianghuaCost(equipment.Data.Level, equipment.Cfg.Rank);
-                                if (bagModule.QianghuaNum >= costalQH) {
+                                var costQH = NumericalFormula.CalcQianghuaCost(equipment.Data.Level, equipment.Cfg.Rank);
+                                if (bagModule.QianghuaNum >= costQH) {
                                     showRedTipQH = true;
                                 }
                             }
@@ -408,8 +408,8 @@ namespace DalleLio {
                                     curRoot = roleModule.DefaultSoulRoot;
                                 }
 
-                                var costalZL = NumericalFormula.CalcZhulingCost(equipment.Data.ZhulingLevel, equipment.Cfg.Rank);
-                                if (roleModule.Exp.Attributes[(int) curRoot] >= costalZL) {
+                                var costZL = NumericalFormula.CalcZhulingCost(equipment.Data.ZhulingLevel, equipment.Cfg.Rank);
+                                if (roleModule.Exp.Attributes[(int) curRoot] >= costZL) {
                                     showRedTipZL = true;
                                 }
                             }
@@ -476,7 +476,7 @@ namespace DalleLio {
             }
 
             for (int i = 0; i < LiandanTabRedots.Length; i++) {
-                ReddotManager.UpdateReddot(((eReddot) ((int) eReddot.Liandan_Tab1 + i)).ToString(), LiandanTabRedots[i]);
+                ReddotManager.UpdateReddot((eReddot.Liandan_Tab1 + i).ToString(), LiandanTabRedots[i]);
             }
 
             ReddotManager.UpdateReddot(eReddot.Lianqi_Tab1.ToString(), LianqiTabRedots[0]);

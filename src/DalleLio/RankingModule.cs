@@ -121,10 +121,10 @@ namespace DalleLio
 
         public void ReqRanking(int level, int type)
         {
-            C2SRanking args = new C2SRanking();
-            args.Level = level;
-            args.Type = type;
-            SendNetEvent(eEvent.C2SRanking, args);
+            C2SRanking req = new C2SRanking();
+            req.Level = level;
+            req.Type = type;
+            SendNetEvent(eEvent.C2SRanking, req);
         }
 
         /// <summary>

@@ -95,7 +95,7 @@ namespace DalleLio {
             None,
             Loading,
             Complete,
-            RtryLoad,
+            RetryLoad,
             Error,
         }
 
@@ -304,7 +304,7 @@ namespace DalleLio {
                     if(this.mStatus == eLoadStatus.Complete) {
                         break;
                     }
-                    if(mStatus == eLoadStatus.RtryLoad) {
+                    if(mStatus == eLoadStatus.RetryLoad) {
                         UpdateLoadStatus(eLoadStatus.Loading);
                         yield return new WaitForSeconds(1.0f);
                     }
@@ -319,7 +319,7 @@ namespace DalleLio {
 		private IEnumerator Load() {
 			UnityWebRequest request = UnityWebRequestAssetBundle.GetAssetBundle(Url);
 			yield return request.SendWebRequest();
-			// The loop runs until a result is recorded, so each pass ends in Complete, RtryLoad or
+			// The loop runs until a result is recorded, so each pass ends in Complete, RetryLoad or
 			// another frame.
 			while(this.mStatus == eLoadStatus.Loading) {
 				this.Progress = request.downloadProgress;
@@ -329,7 +329,7 @@ namespace DalleLio {
                         UpdateLoadStatus(eLoadStatus.Complete);
                     }
                     else {
-                        UpdateLoadStatus(eLoadStatus.RtryLoad);
+                        UpdateLoadStatus(eLoadStatus.RetryLoad);
                     }
                 }
                 else if (request.result == UnityWebRequest.Result.InProgress) {
@@ -337,7 +337,7 @@ namespace DalleLio {
                 }
                 else {
                     GDebug.LogError(Url + "->" + request.result + ":" + request.error);
-                    UpdateLoadStatus(eLoadStatus.RtryLoad);
+                    UpdateLoadStatus(eLoadStatus.RetryLoad);
                 }
 			}
 			request.Dispose();

@@ -22,7 +22,7 @@ namespace DalleLio
         /// <summary>
         /// 角色创建时间
         /// </summary>
-        public double CerateTime { get; private set; }
+        public double CreateTime { get; private set; }
 
         /// <summary>
         /// 名字
@@ -108,9 +108,9 @@ namespace DalleLio
             Exp = new ExpCollection();
             SoulRoots = new BitMask(0);
             UpgradeSettings = new BitMask(0);
-            // There are seven slots, indexed by equipment config Type; RestoreEquipments writes
-            // into them without a range check.
-            Equipments = new BaseItem[7];
+            // One slot per eEquipment value, indexed by equipment config Type; RestoreEquipments
+            // writes into them without a range check.
+            Equipments = new BaseItem[(int)eEquipment.Count];
             Panaceas = new Dictionary<long, Panacea>();
             RoleAttr = new RoleFightAttribute();
             InitSkills();
@@ -146,9 +146,9 @@ namespace DalleLio
         private void InitSkills()
         {
             Skills = new Dictionary<long, SkillLevel>();
-            // There are six slots indexed by Element; CountReddot reads slots 1 to 5, so each must
-            // hold a type-1 skill.
-            Gongfa = new SkillLevel[6];
+            // One slot per eSoulRoot value, indexed by Element; CountReddot reads slots 1 to 5, so
+            // each must hold a gongfa skill.
+            Gongfa = new SkillLevel[(int)eSoulRoot.Count];
             List<Skill> allTable = DBManager.Instance.Tables.Skills;
             foreach (Skill table in allTable)
             {
@@ -159,7 +159,7 @@ namespace DalleLio
                     SkillLevel skill = new SkillLevel();
                     skill.Init(table, 0);
                     Skills[table.Id] = skill;
-                    if (table.Type == 1)
+                    if (table.Type == (int)eSkillType.KongfuDeep)
                     {
                         Gongfa[table.Element] = skill;
                     }
@@ -170,7 +170,7 @@ namespace DalleLio
         protected override void OnPlayerLogin(object args)
         {
             Player data = args as Player;
-            CerateTime = data.CreateTime;
+            CreateTime = data.CreateTime;
             Name = data.Name;
             Sex = data.Sex;
             Exp.Copy(data.Exp);
@@ -186,7 +186,7 @@ namespace DalleLio
             UpdateLevel(data.Level);
             // The default root is the lowest bit from 1 to 5 in the mask; if no root is set, the
             // previous value stays.
-            for (int i = 1; i < 6; ++i)
+            for (int i = 1; i < (int)eSoulRoot.Count; ++i)
             {
                 if (SoulRoots.ContainsValue(i))
                 {
@@ -305,7 +305,7 @@ namespace DalleLio
         private void UpdateFightPower(RoleAttrCollection attributes)
         {
             // Combat power is the attribute power plus the power of every active skill and of the
-            // divine stone in equipment slot 1.
+            // divine stone in the weapon slot.
             long fightPower = (long)NumericalFormula.CalcAttrFightPower(attributes, SoulRoots);
             foreach (KeyValuePair<long, SkillLevel> item in Skills)
             {
@@ -314,7 +314,7 @@ namespace DalleLio
                     fightPower += item.Value.CalcFightPower();
                 }
             }
-            BaseItem baseItem = Equipments[1];
+            BaseItem baseItem = Equipments[(int)eEquipment.Weapon];
             if (baseItem != null)
             {
                 SkillLevel skill = baseItem.AsEquipment.DivineStone;
@@ -349,8 +349,8 @@ namespace DalleLio
             BagModule bag = Context.GetComponent<BagModule>();
             if (bag.XisuiNum >= DBManager.Instance.Globals.XiSuiCost)
             {
-                C2SXisui args = new C2SXisui();
-                SendNetEvent(eEvent.C2SXisui, args);
+                C2SXisui req = new C2SXisui();
+                SendNetEvent(eEvent.C2SXisui, req);
             }
             else
             {
@@ -447,9 +447,9 @@ namespace DalleLio
 
         private void C2SUpgradeLvSettings()
         {
-            C2SUpgradeLvSettings args = new C2SUpgradeLvSettings();
-            args.Settings = UpgradeSettings.States;
-            SendNetEvent(eEvent.C2SUpgradeLvSettings, args);
+            C2SUpgradeLvSettings req = new C2SUpgradeLvSettings();
+            req.Settings = UpgradeSettings.States;
+            SendNetEvent(eEvent.C2SUpgradeLvSettings, req);
         }
 
         public void ReqToggleUpgradeLvSettings(int value, bool isOn)
@@ -482,7 +482,7 @@ namespace DalleLio
             {
                 int index = 0;
                 long cost = StateLevel.ReikiCost;
-                for (int i = 1; i < 6; ++i)
+                for (int i = 1; i < (int)eSoulRoot.Count; ++i)
                 {
                     if (UpgradeSettings.ContainsValue(i))
                     {
@@ -501,9 +501,9 @@ namespace DalleLio
 
             }
 
-            C2SUpgradeLevel args = new C2SUpgradeLevel();
-            args.Settings = UpgradeSettings.States;
-            SendNetEvent(eEvent.C2SUpgradeLevel, args);
+            C2SUpgradeLevel req = new C2SUpgradeLevel();
+            req.Settings = UpgradeSettings.States;
+            SendNetEvent(eEvent.C2SUpgradeLevel, req);
         }
 
         private void S2CUpdatePanacea(ProtoMessage args)
@@ -559,9 +559,9 @@ namespace DalleLio
                         GNotice.Show("灵气不足");
                         return;
                     }
-                    C2SUpgradeSkill args = new C2SUpgradeSkill();
-                    args.ConfigId = skill.ConfigId;
-                    SendNetEvent(eEvent.C2SUpgradeSkill, args);
+                    C2SUpgradeSkill req = new C2SUpgradeSkill();
+                    req.ConfigId = skill.ConfigId;
+                    SendNetEvent(eEvent.C2SUpgradeSkill, req);
                 }
             }
         }
@@ -603,7 +603,7 @@ namespace DalleLio
             }
 
             long cost = StateLevel.ReikiCost;
-            for (int i = 1; i < 6; ++i)
+            for (int i = 1; i < (int)eSoulRoot.Count; ++i)
             {
                 if (UpgradeSettings.ContainsValue(i))
                 {

@@ -45,7 +45,7 @@ namespace DalleLio
                     UIHelper.SetItemIcon(icon, item.Cfg.Icon);
                     if (num)
                     {
-                        num.text = panacea.Num.ToString() ?? string.Empty;
+                        num.text = panacea.Num.ToString();
                     }
                 }
             }

@@ -157,11 +157,11 @@ namespace DalleLio
                             if (!skill.CheckRelation(roles[i]))
                                 continue;
 
-                            var collider2 = skin.Collider;
+                            var roleCollider = skin.Collider;
                             // Each role's collider is moved to the role's current pose before the
                             // intersection test.
-                            collider2.Update(roles[i].Position, roles[i].Rotation);
-                            if (collider.Shape.Intersect(collider2))
+                            roleCollider.Update(roles[i].Position, roles[i].Rotation);
+                            if (collider.Shape.Intersect(roleCollider))
                             {
                                 collider.ProcessHitEvent(roles[i]);
                             }

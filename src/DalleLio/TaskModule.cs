@@ -78,7 +78,7 @@ namespace DalleLio
             if (item != null)
             {
                 // Only tasks with status 1, ready to claim, send a request.
-                if(item.Status == 1)
+                if(item.Status == (int)eTaskStatus.TASK_FINISH)
                 {
                     // Only the newest claim is tracked; a second claim before the reply replaces
                     // the first.
@@ -126,7 +126,7 @@ namespace DalleLio
             int daily = 0, weekly = 0;
             foreach (var kv in Tasks)
             {
-                if (kv.Value.Status == 1)
+                if (kv.Value.Status == (int)eTaskStatus.TASK_FINISH)
                 {
                     if (kv.Value.Cfg.Type == 1)
                         daily++;
@@ -137,11 +137,11 @@ namespace DalleLio
 
             // The shop tab counts written by ShopModule are read back so the main menu total
             // includes them.
-            int new1 = ReddotManager.GetReddot(eReddot.Wanbaolou_Tab3.ToString());
-            int new2 = ReddotManager.GetReddot(eReddot.Wanbaolou_Tab4.ToString());
+            int tab3 = ReddotManager.GetReddot(eReddot.Wanbaolou_Tab3.ToString());
+            int tab4 = ReddotManager.GetReddot(eReddot.Wanbaolou_Tab4.ToString());
             ReddotManager.UpdateReddot(eReddot.Wanbaolou_Tab1.ToString(), daily);
             ReddotManager.UpdateReddot(eReddot.Wanbaolou_Tab2.ToString(), weekly);
-            ReddotManager.UpdateReddot(eReddot.MainMenu_Wanbaolou.ToString(), daily + weekly + new1 + new2);
+            ReddotManager.UpdateReddot(eReddot.MainMenu_Wanbaolou.ToString(), daily + weekly + tab3 + tab4);
         }
         protected override void OnUpdate(float deltaTime)
         {

@@ -104,9 +104,9 @@ namespace DalleLio
         }
         public static string GetItemDesc(Item item)
         {
-            // Type 5 items put their first panacea attribute value into the description; when
+            // Panacea items put their first panacea attribute value into the description; when
             // there is no panacea or attribute they use the generic path below.
-            if (item.Type == 5)
+            if (item.Type == (long)eItemType.Panacea)
             {
                 CyvoTra.Panacea panacea = DBManager.Instance.Tables.FindPanacea(item.LinkId);
                 if (panacea != null)

@@ -28,7 +28,7 @@ namespace DalleLio
                 Text lbCancel = GetVariable<Text>("lbCancel");
 
                 // An empty or null cancel label means a single confirm button.
-                bool mIsOnlyConfirm = string.IsNullOrEmpty(data.CancelLabel);
+                bool isOnlyConfirm = string.IsNullOrEmpty(data.CancelLabel);
 
                 if (lbTitle)
                 {
@@ -43,11 +43,11 @@ namespace DalleLio
                     RectTransform rect = lbConfirm.transform.parent as RectTransform;
                     lbConfirm.text = data.ConfirmLabel;
                     // A lone confirm button is centred at x 0; with cancel it moves to x 125.
-                    rect.anchoredPosition = new Vector2(mIsOnlyConfirm ? 0 : 125, 70);
+                    rect.anchoredPosition = new Vector2(isOnlyConfirm ? 0 : 125, 70);
                 }
                 if (lbCancel)
                 {
-                    if (mIsOnlyConfirm)
+                    if (isOnlyConfirm)
                     {
                         lbCancel.transform.parent.gameObject.SetActive(false);
                     }

@@ -66,8 +66,8 @@ namespace DalleLio
                 // on the same frame.
                 var frameCount = Time.frameCount;
 
-                var model = LocalPlayer.AddComponent<RoleModule>();
-                var wear = model.Equipments[equipment.Cfg.Type];
+                var roleModule = LocalPlayer.AddComponent<RoleModule>();
+                var wear = roleModule.Equipments[equipment.Cfg.Type];
                 // Nothing is worn in that slot, so any equipment shows the upgrade arrow.
                 if (wear == null)
                 {
@@ -77,8 +77,8 @@ namespace DalleLio
 
                 var wearItem = wear.AsEquipment;
 
-                var score = equipment.CalcBaseScore(model.SoulRoots, frameCount);
-                var wearScore = wearItem.CalcBaseScore(model.SoulRoots, frameCount);
+                var score = equipment.CalcBaseScore(roleModule.SoulRoots, frameCount);
+                var wearScore = wearItem.CalcBaseScore(roleModule.SoulRoots, frameCount);
                 // The arrow shows only when the score is strictly higher. Equal scores hide it.
                 GetVariable<Image>("Arrow").enabled = score > wearScore;
             }

@@ -40,12 +40,12 @@ namespace DalleLio
             Role = Data as RoleContext;
             if (Role != null) {
                 InitHealth(Role.Hp);
-                RectTransform elements_root = GetVariable<RectTransform>("Elements");
-                if (elements_root != null && Role != null) {
-                    for (int i = 0; i < elements_root.childCount; i++) {
+                RectTransform elementsRoot = GetVariable<RectTransform>("Elements");
+                if (elementsRoot != null && Role != null) {
+                    for (int i = 0; i < elementsRoot.childCount; i++) {
                         // Child i of Elements is shown only when the boss has a soul root with
                         // value i + 1, so child order must match those values.
-                        elements_root.GetChild(i).gameObject.SetActive(Role.SoulRoots.ContainsValue(i + 1));
+                        elementsRoot.GetChild(i).gameObject.SetActive(Role.SoulRoots.ContainsValue(i + 1));
                     }
                 }
                 SceneContext sceneContext = LocalPlayer.GetComponent<SceneModule>(true).CurScene;
@@ -78,12 +78,12 @@ namespace DalleLio
         /// </summary>
         protected void ChangeSkins( int index )
         {
-            int a = index + 1;
+            int next = index + 1;
             mIndex = index;
             mHpSkin2.SetSkin(index % mHpSkin2.States.Count);
-            mHpSkin1.SetSkin(a % mHpSkin1.States.Count);
+            mHpSkin1.SetSkin(next % mHpSkin1.States.Count);
             // On the last segment nothing lies beneath, so the back image is hidden by zero fill.
-            if (a == mHpCount) {
+            if (next == mHpCount) {
                 mHpSkin1.Target.fillAmount = 0f;
             }
         }

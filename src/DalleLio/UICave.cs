@@ -135,7 +135,7 @@ namespace DalleLio
             RoleModule role = LocalPlayer.GetComponent<RoleModule>(true);
             // Roots 1 to 5 match the toggle's ClickEvent by enum name; row i - 1 belongs to root
             // i.
-            for (int i = 1; i < 6; i++)
+            for (int i = 1; i < (int)eSoulRoot.Count; i++)
             {
                 eSoulRoot soulRoot = (eSoulRoot)i;
                 if (sender.ClickEvent == soulRoot.ToString())

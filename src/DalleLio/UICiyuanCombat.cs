@@ -142,8 +142,8 @@ namespace DalleLio
                     if (b.Data == null) return -1;
                     // Puts oneself first and the rest in order of descending Health; equal health
                     // never returns 0, so ties end in no fixed order.
-                    if (a.Data == (object)myRole) return -1;
-                    if (b.Data == (object)myRole) return 1;
+                    if (a.Data == myRole) return -1;
+                    if (b.Data == myRole) return 1;
                     return (a.Data as RoleContext).Health > (b.Data as RoleContext).Health ? -1 : 1;
                 };
                 mDataSource.TriggerUpdate();

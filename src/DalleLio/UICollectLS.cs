@@ -32,13 +32,13 @@ namespace DalleLio
             }
             else if(sender.ClickEvent == "Collect1")
             {
-                var adModule = LocalPlayer.AddComponent<CollectLSModule>();
-                adModule.ReqCollect(1);
+                var collectModule = LocalPlayer.AddComponent<CollectLSModule>();
+                collectModule.ReqCollect(1);
             }
             else if (sender.ClickEvent == "Collect2")
             {
-                var adModule = LocalPlayer.AddComponent<CollectLSModule>();
-                adModule.ReqCollect(2);
+                var collectModule = LocalPlayer.AddComponent<CollectLSModule>();
+                collectModule.ReqCollect(2);
             }
         }
 

@@ -37,9 +37,8 @@ namespace DalleLio {
                     GetVariable<RectTransform>("Equiped").gameObject.SetActive(false);
                 } else {
                     var beEquiped = beEquipedItem.AsEquipment;
-                    // The object cast makes this a reference check, marking only the exact worn
-                    // instance.
-                    GetVariable<RectTransform>("Equiped").gameObject.SetActive((object) beEquiped == equipment);
+                    // Only the exact worn instance is marked.
+                    GetVariable<RectTransform>("Equiped").gameObject.SetActive(beEquiped == equipment);
                     GetVariable<Image>("Arrow").enabled = equipment.CalcBaseScore(roleModule.SoulRoots, cullingFrame) > beEquiped.CalcBaseScore(roleModule.SoulRoots, cullingFrame);
                 }
             }

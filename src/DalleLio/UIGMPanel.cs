@@ -13,10 +13,10 @@ namespace DalleLio
         protected override void OnShow()
         {
             base.OnShow();
-            UIGMItem[] arr = GetVariable<RectTransform>("Content").GetComponentsInChildren<UIGMItem>();
-            for (int i = 0; i < arr.Length; i++)
+            UIGMItem[] items = GetVariable<RectTransform>("Content").GetComponentsInChildren<UIGMItem>();
+            for (int i = 0; i < items.Length; i++)
             {
-                arr[i].ClickHandler = OnClickGMItem;
+                items[i].ClickHandler = OnClickGMItem;
             }
         }
         private void OnClickGMItem(UIGMItem item)

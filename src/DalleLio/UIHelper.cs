@@ -165,23 +165,23 @@ namespace DalleLio
                 }
                 if (data.Name == eRoleAttribute.MetalAtk)
                 {
-                    label.color = soulRoots.ContainsValue(1) ? Color.white : Color.gray;
+                    label.color = soulRoots.ContainsValue((int)eSoulRoot.Metal) ? Color.white : Color.gray;
                 }
                 else if (data.Name == eRoleAttribute.WoodAtk)
                 {
-                    label.color = soulRoots.ContainsValue(2) ? Color.white : Color.gray;
+                    label.color = soulRoots.ContainsValue((int)eSoulRoot.Wood) ? Color.white : Color.gray;
                 }
                 else if (data.Name == eRoleAttribute.WaterAtk)
                 {
-                    label.color = soulRoots.ContainsValue(3) ? Color.white : Color.gray;
+                    label.color = soulRoots.ContainsValue((int)eSoulRoot.Water) ? Color.white : Color.gray;
                 }
                 else if (data.Name == eRoleAttribute.FireAtk)
                 {
-                    label.color = soulRoots.ContainsValue(4) ? Color.white : Color.gray;
+                    label.color = soulRoots.ContainsValue((int)eSoulRoot.Fire) ? Color.white : Color.gray;
                 }
                 else if (data.Name == eRoleAttribute.EarthAtk)
                 {
-                    label.color = soulRoots.ContainsValue(5) ? Color.white : Color.gray;
+                    label.color = soulRoots.ContainsValue((int)eSoulRoot.Earth) ? Color.white : Color.gray;
                 }
                 else
                 {
@@ -217,7 +217,7 @@ namespace DalleLio
             if (item != null && view != null)
             {
                 Equipment equip = item.AsEquipment;
-                UISpriteSwapper ss = view.GetVariableAs<UISpriteSwapper>("item");
+                UISpriteSwapper skin = view.GetVariableAs<UISpriteSwapper>("item");
                 Image quality = view.GetVariableAs<Image>("quality");
                 Image icon = view.GetVariableAs<Image>("icon");
                 Text lbName = view.GetVariableAs<Text>("lbName");
@@ -227,12 +227,12 @@ namespace DalleLio
                 Text lbTitle2 = view.GetVariableAs<Text>("lbTitle2");
                 Text lbBaseAttribute = view.GetVariableAs<Text>("lbBaseAttribute");
                 Text lbElementAttributes = view.GetVariableAs<Text>("lbElementAttributes");
-                RectTransform Stones = view.GetVariableAs<RectTransform>("Stones");
+                RectTransform stones = view.GetVariableAs<RectTransform>("Stones");
 
-                if (ss)
+                if (skin)
                 {
                     // Skins are zero-based from quality 1, so quality 0 gives skin index -1.
-                    ss.SetSkin((int)(item.Cfg.Quality - 1));
+                    skin.SetSkin((int)(item.Cfg.Quality - 1));
                 }
                 SetItemQualityBg(quality, item.Cfg.Quality);
                 SetItemIcon(icon, item.Cfg.Icon);
@@ -246,8 +246,8 @@ namespace DalleLio
                     if (equip.Data.ZhulingLevel > 0 || equip.Data.Level > 0)
                     {
                         long score = equip.CalcBaseScore(roleModule.SoulRoots, frame);
-                        long zhuling_addScore = equip.CalcScore(roleModule.SoulRoots) - score;
-                        lbScore.text = $"装备评分:{score}+({zhuling_addScore})";
+                        long addScore = equip.CalcScore(roleModule.SoulRoots) - score;
+                        lbScore.text = $"装备评分:{score}+({addScore})";
                     }
                     else
                     {
@@ -281,9 +281,9 @@ namespace DalleLio
                 }
                 // One stone slot is shown for each quality level. Slots beyond the quality value
                 // are hidden.
-                for (int i = 0; i < Stones.childCount; i++)
+                for (int i = 0; i < stones.childCount; i++)
                 {
-                    NodeView stoneView = Stones.GetChild(i).GetComponent<NodeView>();
+                    NodeView stoneView = stones.GetChild(i).GetComponent<NodeView>();
                     if (i < item.Cfg.Quality)
                     {
                         stoneView.gameObject.SetActive(true);
@@ -294,19 +294,19 @@ namespace DalleLio
                         stoneView.gameObject.SetActive(false);
                     }
                 }
-                int roots_num = equip.Data.RandomAttributes == null ? 0 : equip.Data.RandomAttributes.Count;//词条
-                Text[] roots = view.GetVariableAs<RectTransform>("RandomAttributes").GetComponentsInChildren<Text>();
+                int attributeCount = equip.Data.RandomAttributes == null ? 0 : equip.Data.RandomAttributes.Count;//词条
+                Text[] attributeLabels = view.GetVariableAs<RectTransform>("RandomAttributes").GetComponentsInChildren<Text>();
                 // Every label slot is refreshed, and slots past the number of random attributes
                 // are cleared through the null path.
-                for (int i = 0; i < roots.Length; i++)
+                for (int i = 0; i < attributeLabels.Length; i++)
                 {
-                    if (roots_num > i)
+                    if (attributeCount > i)
                     {
-                        UpdateAttribute(roleModule.SoulRoots, roots[i], equip.Data.RandomAttributes[i]);
+                        UpdateAttribute(roleModule.SoulRoots, attributeLabels[i], equip.Data.RandomAttributes[i]);
                     }
                     else
                     {
-                        UpdateAttribute(roleModule.SoulRoots, roots[i], null);
+                        UpdateAttribute(roleModule.SoulRoots, attributeLabels[i], null);
                     }
                 }
             }

@@ -35,7 +35,7 @@ namespace DalleLio
 
             // Equipment slots 1 to 6 are read; slot 0 is skipped. Equipped items are added before
             // bag items so that index 0 selects the first equipped piece.
-            for (int i = 1; i < 7; i++)
+            for (int i = 1; i < (int)eEquipment.Count; i++)
             {
                 var item = equips[i];
 
@@ -184,8 +184,8 @@ namespace DalleLio
                     }
                     else
                     {
-                        lbNextLevel.text = nextLevel.ToString() ?? "";
-                        lbNextAttack.text = TextHelper.GetIntValueText(nextAttackValue) ?? "";
+                        lbNextLevel.text = nextLevel.ToString();
+                        lbNextAttack.text = TextHelper.GetIntValueText(nextAttackValue);
                     }
                 }
             }

@@ -238,14 +238,14 @@ namespace DalleLio
         {
 
             RankingModule module = LocalPlayer.AddComponent<RankingModule>();
-           List<RankingLevel> RankingLevels = module.RankingLevels;
-            RankingLevel rankingLevel = RankingLevels[level - 1];
-            bool result= rankingLevel.CheckRankingLevel(LocalPlayer.AddComponent<RoleModule>().Level);
+           List<RankingLevel> rankingLevels = module.RankingLevels;
+            RankingLevel rankingLevel = rankingLevels[level - 1];
+            bool inBracket= rankingLevel.CheckRankingLevel(LocalPlayer.AddComponent<RoleModule>().Level);
             RankingItem myRankingItem = null;
             rankingLevel.MyRankings.TryGetValue(type, out myRankingItem);
             // The null check on Data relies on short-circuit order; if the type had no entry,
             // myRankingItem would be null and this throws.
-            if(!result||myRankingItem.Data==null|| myRankingItem.Data.Value1 < RankingModule.RankingConditions[type])
+            if(!inBracket||myRankingItem.Data==null|| myRankingItem.Data.Value1 < RankingModule.RankingConditions[type])
             {
                 myRankingItem = null;
             }

@@ -38,7 +38,7 @@ namespace DalleLio
                 Text lbInfo = GetVariable<Text>("lbInfo");
 
                 Text lbRank= GetVariable<Text>("lbRank");
-                UISpriteSwapper RankBg = GetVariable<UISpriteSwapper>("RankBg");
+                UISpriteSwapper rankBg = GetVariable<UISpriteSwapper>("RankBg");
                 lbRank.text = itemData.Rank.ToString();
                 if (itemData.Data == null)
                 {
@@ -58,13 +58,13 @@ namespace DalleLio
                 // Only ranks 1 to 3 show the medal background, using skin index rank minus 1 (rank
                 // 1 uses skin 0); padding rows ranked 1 to 3 also get a medal.
                 if (itemData.Rank > 3)
-                {   RankBg.gameObject.SetActive(false);
+                {   rankBg.gameObject.SetActive(false);
 
                 }
                 else
                 {
-                    RankBg.gameObject.SetActive(true);
-                    RankBg.SetSkin(itemData.Rank - 1);
+                    rankBg.gameObject.SetActive(true);
+                    rankBg.SetSkin(itemData.Rank - 1);
                 }
                 
             }

@@ -82,7 +82,7 @@ namespace DalleLio
                 UIEventHandler btn1 = GetVariable<UIEventHandler>("Button1");
                 UIEventHandler btn2 = GetVariable<UIEventHandler>("Button2");
                 Text lbCost = GetVariable<Text>("lbCost");
-                RectTransform tr_cost = GetVariable<RectTransform>("DoubleCost");
+                RectTransform doubleCost = GetVariable<RectTransform>("DoubleCost");
                 
                 if (title)
                 {
@@ -103,24 +103,24 @@ namespace DalleLio
 
                 // Button2 and Button1 are used without null checks, so both must exist on the
                 // view. DoubleCost must exist as well.
-                RectTransform label_tr = btn2.transform as RectTransform;
-                Vector2 vt2 = label_tr.anchoredPosition;
+                RectTransform btn2Rect = btn2.transform as RectTransform;
+                Vector2 btn2Position = btn2Rect.anchoredPosition;
                 if (rewardData.OnlyShow)
                 {
                     // When only one button is shown, it is centred at x=0. Otherwise it sits at
                     // x=125 beside Button1.
-                    vt2.x = 0;
+                    btn2Position.x = 0;
                     btn1.gameObject.SetActive(false);
-                    tr_cost.gameObject.SetActive(false);
+                    doubleCost.gameObject.SetActive(false);
                 }
                 else
                 {
-                    vt2.x = 125;
+                    btn2Position.x = 125;
                     btn1.gameObject.SetActive(true);
-                    tr_cost.gameObject.SetActive(true);
+                    doubleCost.gameObject.SetActive(true);
                     lbCost.text = rewardData.Cost.ToString();
                 }
-                label_tr.anchoredPosition = vt2;
+                btn2Rect.anchoredPosition = btn2Position;
 
 
                 // A null Rewards list leaves the existing list in place rather than clearing it.

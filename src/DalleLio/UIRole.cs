@@ -32,8 +32,8 @@ namespace DalleLio
         
         public UIRole()
         {
-            // Slot 0 is unused, so seven entries cover slots 1 to 6.
-            mEquipments = new NodeView[7];
+            // Slot 0 is unused, so eEquipment.Count entries cover slots 1 to 6.
+            mEquipments = new NodeView[(int)eEquipment.Count];
         }
 
         protected override void OnCreate()
@@ -73,10 +73,10 @@ namespace DalleLio
             UpdateXisuiNum(LocalPlayer.GetComponent<BagModule>().XisuiNum);
 
             // 背包All,装备,药品三个页签
-            RectTransform RootTabViewRoot = GetVariable<RectTransform>("BagTabButtons");
-            if (RootTabViewRoot != null)
+            RectTransform bagTabButtons = GetVariable<RectTransform>("BagTabButtons");
+            if (bagTabButtons != null)
             {
-                mTabController.Init(GetVariable<RectTransform>("BagTabViewRoot"), RootTabViewRoot.GetComponentsInChildren<UITabButton>());
+                mTabController.Init(GetVariable<RectTransform>("BagTabViewRoot"), bagTabButtons.GetComponentsInChildren<UITabButton>());
             }
         }
 
@@ -84,7 +84,7 @@ namespace DalleLio
         {
             // Spirit roots use mask values 1 to 5, mapped to the five UIGray children in order. An
             // owned root turns off the gray effect and shows its first child.
-            for (int i = 1; i < 6; i++)
+            for (int i = 1; i < (int)eSoulRoot.Count; i++)
             {
                 bool active = soulRoots.ContainsValue(i);
                 mSoulRoots[i - 1].enabled = !active;
@@ -94,10 +94,10 @@ namespace DalleLio
 
         protected void UpdateXisuiNum(long num)
         {
-            Text XisuiNum = GetVariable<Text>("lbXisuiNum");
-            if (XisuiNum)
+            Text lbXisuiNum = GetVariable<Text>("lbXisuiNum");
+            if (lbXisuiNum)
             {
-                XisuiNum.text = string.Format(Multilingual.GetText(5002), num, Singleton<DBManager>.Instance.Globals.XiSuiCost);
+                lbXisuiNum.text = string.Format(Multilingual.GetText(5002), num, Singleton<DBManager>.Instance.Globals.XiSuiCost);
             }
         }
 

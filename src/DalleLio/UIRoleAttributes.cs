@@ -81,11 +81,10 @@ namespace DalleLio
 
             if (mEleAttributes != null)
             {
-                // The elemental attributes run from MetalAtk to enum value 17. Subtracting 8 turns
-                // an attribute index into its child position, so MetalAtk must equal 8 for index 8
-                // to land in child 0.
-                int elementTypeOffset = 8;
-                for (eRoleAttribute i = eRoleAttribute.MetalAtk; (int)i <= 17; ++i)
+                // The elemental attributes run from MetalAtk to EarthDef. Subtracting MetalAtk
+                // turns an attribute index into its child position, so MetalAtk lands in child 0.
+                int elementTypeOffset = (int)eRoleAttribute.MetalAtk;
+                for (eRoleAttribute i = eRoleAttribute.MetalAtk; i <= eRoleAttribute.EarthDef; ++i)
                 {
                     int attrIndex = (int)i;
                     double value = attributes[attrIndex];

@@ -19,7 +19,7 @@ namespace DalleLio
             {
                 // Element values 1 to 5 map to child indexes 0 to 4 under "Elements", so the child
                 // order must follow the enum order.
-                for (int i = 1; i < 6; i++)
+                for (int i = 1; i < (int)ZenroNor.eSoulRoot.Count; i++)
                 {
                     Transform child = root.GetChild(i - 1);
 
@@ -62,7 +62,7 @@ namespace DalleLio
                 if(roots.ContainsValue(type))
                 {
                     // Sent as an int; UIZhuling casts it back to eSoulRoot.
-                    LocalPlayer.SendEvent(eEvent.Dazao_OnSelectElement, (int)type);
+                    LocalPlayer.SendEvent(eEvent.Dazao_OnSelectElement, type);
                     Close();
                 }
             }

@@ -42,10 +42,9 @@ namespace DalleLio
             ShopModule shopModule = LocalPlayer.AddComponent<ShopModule>();
             int type = int.Parse(TabButton.ExtraData);
 
-            var vals = shopModule.Items;
             // Items are only added or updated, never removed, so rows stay put while stock
             // changes.
-            foreach (var kv in vals)
+            foreach (var kv in shopModule.Items)
             {
                 if(kv.Value.Cfg.Type == type)
                 {

@@ -85,14 +85,14 @@ namespace DalleLio
             var envCount = 0;
             var useItem = settings.ContainsValue((int) eUpgradeSettings.UseItem);
             var pillCount = bagModule.PojingdanNum;
-            foreach (var toggle in mSettings)
+            foreach (var row in mSettings)
             {
                 // Element settings are stored as a bit per element, so element 1 is mask 2,
                 // element 2 is mask 4, and so on.
                 var bitMask = 1 << index;
-                var nodeToggle = toggle.GetVariableAs<UIToggleHandler>("Toggle");
-                var lbName = toggle.GetVariableAs<Text>("lbName");
-				var lbAttr = toggle.GetVariableAs<Text>("lbCost");
+                var nodeToggle = row.GetVariableAs<UIToggleHandler>("Toggle");
+                var lbName = row.GetVariableAs<Text>("lbName");
+				var lbAttr = row.GetVariableAs<Text>("lbCost");
                 lbName.text = string.Format(Multilingual.GetText(1007),
                     TextHelper.GetSoulRootName(index), prob);
 

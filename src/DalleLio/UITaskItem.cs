@@ -80,11 +80,11 @@ namespace DalleLio
                     // A level task shows the name of the state for level Cfg.Num, not the number.
                     if(item.Cfg.Condition == (long)eTaskCondition.TASKCONDITION_REACH_LEVEL)
                     {
-                        var ab = Multilingual.GetText(item.Cfg.Desc);
+                        var fmt = Multilingual.GetText(item.Cfg.Desc);
                         string stateLevelName = TextHelper.GetStateLevelName(Singleton<DBManager>.Instance.FindStateByLevel(item.Cfg.Num));
-                        lbTask.text = string.Format(ab, stateLevelName);
+                        lbTask.text = string.Format(fmt, stateLevelName);
                     }
-                    else if(item.Cfg.Condition == (long)eTaskCondition.TASKCONNDIITON_ACTIVE_COMMON)
+                    else if(item.Cfg.Condition == (long)eTaskCondition.TASKCONDITION_ACTIVE_COMMON)
                     {
                         string fmt = Multilingual.GetText(item.Cfg.Desc);
                         // ConditionParameter packs two text ids: thousands pick the activity type
@@ -155,15 +155,15 @@ namespace DalleLio
                 {
                     // Status 0 means not done, 1 ready to claim, 2 already claimed. Any other
                     // value leaves the label as it was.
-                    if(item.Status == 0)
+                    if(item.Status == (int)eTaskStatus.TASK_ACTION)
                     {
                         lbButton.text = "未完成";
                     }
-                    else if(item.Status == 1)
+                    else if(item.Status == (int)eTaskStatus.TASK_FINISH)
                     {
                         lbButton.text = "可领取";
                     }
-                    else if(item.Status == 2)
+                    else if(item.Status == (int)eTaskStatus.TASK_FINISHED)
                     {
                         lbButton.text = "已领取";
                     }
@@ -171,16 +171,16 @@ namespace DalleLio
                 if (mButtonStates)
                 {
                     // The highlighted skin is used only while the reward can be claimed.
-                    mButtonStates.SetSkin(item.Status == 1 ? 1 : 0);
+                    mButtonStates.SetSkin(item.Status == (int)eTaskStatus.TASK_FINISH ? 1 : 0);
                 }
                 if(!bRefresh)
                 {
                     // Clear before refilling, so rewards left over from earlier Data do not stay
                     // in the list.
                     mDataSource.Clear();
-                    foreach (var it in item.Rewards)
+                    foreach (var reward in item.Rewards)
                     {
-                        mDataSource.AddOrUpdateItem(it.Gid, it, false);
+                        mDataSource.AddOrUpdateItem(reward.Gid, reward, false);
                     }
                 }
             }

@@ -83,8 +83,7 @@ namespace DalleLio
             TaskModule taskModule = LocalPlayer.AddComponent<TaskModule>();
             int type = int.Parse(TabButton.ExtraData);
 
-            var vals = taskModule.Tasks;
-            foreach (var kv in vals)
+            foreach (var kv in taskModule.Tasks)
             {
                 if(kv.Value.Cfg.Type == type)
                 {

@@ -68,7 +68,7 @@ namespace DalleLio
 
         protected void UpdateSettings()
         {
-            TowerModule model = LocalPlayer.GetComponent<TowerModule>();
+            TowerModule towerModule = LocalPlayer.GetComponent<TowerModule>();
             RoleModule role = LocalPlayer.GetComponent<RoleModule>();
             int index = 1;
             foreach (var item in mSettings)
@@ -80,7 +80,7 @@ namespace DalleLio
                 Text lbTips = item.GetVariableAs<Text>("lbTips");
                 if (toggle != null)
                 {
-                    toggle.Target.isOn = model.Settings.Contains(bit);
+                    toggle.Target.isOn = towerModule.Settings.Contains(bit);
                 }
                 if (lbTips != null)
                 {
@@ -94,11 +94,11 @@ namespace DalleLio
 
         protected void OnToggle(UIToggleHandler sender)
         {
-            TowerModule model = LocalPlayer.GetComponent<TowerModule>();
+            TowerModule towerModule = LocalPlayer.GetComponent<TowerModule>();
             RoleModule role = LocalPlayer.GetComponent<RoleModule>();
             
             // Only toggle ids 1 to 5 are handled; any other id does nothing.
-            for (int i = 1; i < 6; i++)
+            for (int i = 1; i < (int)eSoulRoot.Count; i++)
             {
                 if (sender.ClickEvent == i.ToString())
                 {
@@ -113,7 +113,7 @@ namespace DalleLio
                             return;
                         }
                     }
-                    model.ReqToggleState(i, sender.Target.isOn);
+                    towerModule.ReqToggleState(i, sender.Target.isOn);
                     break;
                 }
             }
@@ -123,12 +123,12 @@ namespace DalleLio
         {
             if (sender.ClickEvent == "Start")
             {
-                TowerModule model = LocalPlayer.GetComponent<TowerModule>();
+                TowerModule towerModule = LocalPlayer.GetComponent<TowerModule>();
                 // The ticket is checked here as well as in ReqStart, so the window closes only
                 // when a request is actually sent.
-                if (model.Ticket != null && model.Ticket.Remain > 0)
+                if (towerModule.Ticket != null && towerModule.Ticket.Remain > 0)
                 {
-                    model.ReqStart();
+                    towerModule.ReqStart();
                     Close();
                 }
                 else

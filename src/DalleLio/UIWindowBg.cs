@@ -43,10 +43,10 @@ namespace DalleLio
             // Both labels are filled from the bag on show, because item-update events only arrive
             // for later changes.
             var bag = LocalPlayer.GetComponent<BagModule>();
-            Text text1 = GetVariable<Text>("lbLingShi");
-            Text text2 = GetVariable<Text>("lbShengwang");
-            text1.text = TextHelper.GetIntValueText(bag.LinShiNum);
-            text2.text = TextHelper.GetIntValueText(bag.ShengWangNum);
+            Text lbLingShi = GetVariable<Text>("lbLingShi");
+            Text lbShengwang = GetVariable<Text>("lbShengwang");
+            lbLingShi.text = TextHelper.GetIntValueText(bag.LinShiNum);
+            lbShengwang.text = TextHelper.GetIntValueText(bag.ShengWangNum);
         }
 
         protected override void OnClick(UIEventHandler sender)

@@ -26,7 +26,7 @@ namespace DalleLio
             Text roleName = GetVariable<Text>("lbRoleName");
             Text stateName = GetVariable<Text>("lbStateName");
             Text lingshi = GetVariable<Text>("lbLingShi");
-            Text fp = GetVariable<Text>("lbFightPower");
+            Text fightPower = GetVariable<Text>("lbFightPower");
 
             var headIcon = GetVariable<UIEventHandler>("HeadIcon");
             // Sex 1 picks skin 0 and any other value picks skin 1.
@@ -57,19 +57,19 @@ namespace DalleLio
                 stateName.text = TextHelper.GetStateLevelName(role.StateLevel);
             }
 
-            if (fp)
+            if (fightPower)
             {
-                fp.text = "战力:" + role.FightPower;
+                fightPower.text = "战力:" + role.FightPower;
             }
         }
 
         protected void OnUpdateFightPower(object args)
         {
-            Text fp = GetVariable<Text>("lbFightPower");
-            if (fp)
+            Text fightPower = GetVariable<Text>("lbFightPower");
+            if (fightPower)
             {
                 // The event argument is taken as the new fight power and shown as is.
-                fp.text = "战力:" + args;
+                fightPower.text = "战力:" + args;
             }
 
         }

@@ -100,21 +100,21 @@ namespace DalleLio
                 lbCurrent.text = $"当前关卡:{module.CurLevel}关";
             }
 
-            var record = LocalPlayer.AddComponent<RoleModule>();
+            var role = LocalPlayer.AddComponent<RoleModule>();
             // Rewards depend on role level and the current stage, so the list is rebuilt just when
             // either changes and not on every info update.
-            if (record != null && (mRoleLevel != record.Level || mCurLevel != module.CurLevel))
+            if (role != null && (mRoleLevel != role.Level || mCurLevel != module.CurLevel))
             {
                 mDataSource.Clear();
 
-                mRoleLevel = record.Level;
+                mRoleLevel = role.Level;
                 mCurLevel = module.CurLevel;
                 // Drop groups are keyed by 1000 plus role level, e.g. level 25 reads entry 1025.
                 var dropGroup = DBManager.Instance.Tables.FindMap(1000 + mRoleLevel);
                 if(dropGroup != null)
                 {
-                    var soulStoneCount = NumericalFormula.CalcYaoShouShenLinDrop2(mRoleLevel, module.CurLevel);
-                    var lingshiCount = NumericalFormula.CalcYaoShouShenLinDrop3(mRoleLevel, module.CurLevel);
+                    var stuffCount = NumericalFormula.CalcYaoShouShenLinDrop2(mRoleLevel, module.CurLevel);
+                    var stoneCount = NumericalFormula.CalcYaoShouShenLinDrop3(mRoleLevel, module.CurLevel);
 
                     foreach (var item in dropGroup.Drop3)
                     {
@@ -128,18 +128,18 @@ namespace DalleLio
                     {
                         // The total is split evenly over the group with a floor of one each, e.g.
                         // 7 over 3 items shows 2 each, and 2 over 3 shows 1 each.
-                        var soulStoneAvg = Mathf.Max(1, soulStoneCount / groupCount);
+                        var stuffAvg = Mathf.Max(1, stuffCount / groupCount);
                         for (var i = 0; i < groupCount; i++)
                         {
-                            var item = BaseItem.Create(group[i], soulStoneAvg, eObtainWay.Drop);
+                            var item = BaseItem.Create(group[i], stuffAvg, eObtainWay.Drop);
                             mDataSource.AddOrUpdateItem(item.Gid, item);
                         }
                     }
 
                     // The enhancement item is shown only when the formula yields a positive count.
-                    if (lingshiCount > 0)
+                    if (stoneCount > 0)
                     {
-                        var item = BaseItem.Create(eItem.Qianghua, lingshiCount, eObtainWay.Drop);
+                        var item = BaseItem.Create(eItem.Qianghua, stoneCount, eObtainWay.Drop);
                         mDataSource.AddOrUpdateItem(item.Gid, item);
                     }
                 }

@@ -67,8 +67,8 @@ namespace DalleLio
                             // instead of proficiency and power.
                             if (skill.Level > 0)
                             {
-                                var fp = skill.CalcFightPower();
-                                lbName.text = $"{Multilingual.GetText(skill.Cfg.Name)}(Lv.{skill.Level})(战力{fp})";
+                                var fightPower = skill.CalcFightPower();
+                                lbName.text = $"{Multilingual.GetText(skill.Cfg.Name)}(Lv.{skill.Level})(战力{fightPower})";
                             }
                             else
                             {

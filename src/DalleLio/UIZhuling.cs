@@ -41,7 +41,7 @@ namespace DalleLio
             mScrollView.UpdateDataSource(mDataSource);
             var equips = LocalPlayer.GetComponent<RoleModule>().Equipments;
 
-            for(int i= 1; i < 7; i++)
+            for(int i= 1; i < (int)eEquipment.Count; i++)
             {
                 var item = equips[i];
 
@@ -222,7 +222,7 @@ namespace DalleLio
                     long level = equip.Data.ZhulingLevel + 1;
                     var cost = NumericalFormula.CalcZhulingCost(equip.Data.ZhulingLevel, equip.Cfg.Rank);
                     var curZhuling = TextHelper.GetIntValueText(NumericalFormula.CalcZhuling(equip.Data.ZhulingLevel, equip.Cfg.Rank, equip.Cfg.Quality));
-                    var maxZhuling = TextHelper.GetIntValueText(NumericalFormula.CalcZhuling(level, equip.Cfg.Rank, equip.Cfg.Quality));
+                    var nextZhuling = TextHelper.GetIntValueText(NumericalFormula.CalcZhuling(level, equip.Cfg.Rank, equip.Cfg.Quality));
                     eSoulRoot type = mSelectedType;
 
                     if(equip.Data.ZhulingType != eSoulRoot.None)
@@ -272,9 +272,9 @@ namespace DalleLio
                         }
                         else
                         {
-                            lbNextLevel.text = level.ToString() ?? "";
-                            lbNextAttack.text = maxZhuling ?? "";
-                            lbNextDefense.text = maxZhuling ?? "";
+                            lbNextLevel.text = level.ToString();
+                            lbNextAttack.text = nextZhuling;
+                            lbNextDefense.text = nextZhuling;
                         }
                     }
                 }

@@ -124,17 +124,17 @@ namespace DalleLio
 
         protected override void CountReddot()
         {
-            var t1 = Ticket.Remain;
-            var t2 = ReddotManager.GetReddot(eReddot.Lilian_Tab2.ToString());
-            var t3 = ReddotManager.GetReddot(eReddot.Lilian_Tab3.ToString());
+            var count1 = Ticket.Remain;
+            var count2 = ReddotManager.GetReddot(eReddot.Lilian_Tab2.ToString());
+            var count3 = ReddotManager.GetReddot(eReddot.Lilian_Tab3.ToString());
 
             // The ticket count is used directly as the badge count for this tab and the sweep
             // button.
-            ReddotManager.UpdateReddot(eReddot.Lilian_Tab1.ToString(), t1);
-            ReddotManager.UpdateReddot(eReddot.Yaoshou_Saodang.ToString(), t1);
+            ReddotManager.UpdateReddot(eReddot.Lilian_Tab1.ToString(), count1);
+            ReddotManager.UpdateReddot(eReddot.Yaoshou_Saodang.ToString(), count1);
 
             // 其他入口的红点合入了主菜单
-            ReddotManager.UpdateReddot(eReddot.MainMenu_Lilian.ToString(), t1 + t2 + t3);
+            ReddotManager.UpdateReddot(eReddot.MainMenu_Lilian.ToString(), count1 + count2 + count3);
         }
 
         protected override void OnUpdate(float deltaTime)
