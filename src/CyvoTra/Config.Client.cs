@@ -21,9 +21,6 @@ namespace CyvoTra
 		public List<String> Drop1;
 		public List<String> Drop2;
 		public Double Exp;
-		/// <summary>
-		/// Likely indexed in step with Drop2, so both lists should keep equal length.
-		/// </summary>
 		public List<Double> Drop2Coefficient;
         public Double Health;
         public Double Attack;

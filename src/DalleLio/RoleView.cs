@@ -29,7 +29,7 @@ namespace DalleLio
             
             ShowModel();
             ShowUI();
-            // Boss bars are hidden here, presumably shown elsewhere by the boss health window.
+            // A boss has no overhead bar; SceneModule opens the boss health window for it.
             if (Context.MonsterType == eMonsterType.Boss)
             {
                 HideUI();
